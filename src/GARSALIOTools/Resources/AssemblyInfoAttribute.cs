@@ -1,0 +1,8 @@
+namespace PdfSigning {
+    using System;
+
+    internal class AssemblyInfoAttribute : Attribute {
+        public AssemblyInfoAttribute(string str) {
+        }
+    }
+}
