@@ -15,6 +15,16 @@ namespace iText.Kernel.Font
         {
             return BaseFont.GetWidthPoint(text, fontSize);
         }
+
+        public float GetAscent(string text, float fontSize)
+        {
+            return BaseFont.GetAscentPoint(text, fontSize);
+        }
+
+        public float GetDescent(string text, float fontSize)
+        {
+            return BaseFont.GetDescentPoint(text, fontSize);
+        }
     }
 
     public static class PdfFontFactory

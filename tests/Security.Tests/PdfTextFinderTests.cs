@@ -1,0 +1,91 @@
+using System.IO;
+using iTextSharp.text.pdf;
+using PdfSigning;
+using Xunit;
+
+namespace Security.Tests
+{
+    public class PdfTextFinderTests
+    {
+        /// <summary>A two-page letter in the times font; each string of a line is its own text-show operation.</summary>
+        internal static string MakeLetter()
+        {
+            string path = Path.GetTempFileName();
+            using (var stream = new FileStream(path, FileMode.Create))
+            {
+                var document = new iTextSharp.text.Document(iTextSharp.text.PageSize.A4);
+                PdfWriter writer = PdfWriter.GetInstance(document, stream);
+                document.Open();
+                BaseFont font = BaseFont.CreateFont("times.ttf", BaseFont.IDENTITY_H, true, true, Resources2.times, null);
+                PdfContentByte canvas = writer.DirectContent;
+                void Line(float x, float y, params string[] pieces)
+                {
+                    canvas.BeginText();
+                    canvas.SetFontAndSize(font, 12);
+                    canvas.SetTextMatrix(x, y);
+                    foreach (string piece in pieces)
+                    {
+                        canvas.ShowText(piece);
+                    }
+
+                    canvas.EndText();
+                }
+
+                Line(60, 800, "ỦY BAN NHÂN DÂN TỈNH HÀ NAM");
+                Line(300, 800, "CỘNG HÒA XÃ HỘI CHỦ NGHĨA VIỆT NAM");
+                Line(60, 760, "Số:", " 12/QĐ-UBND");
+                Line(300, 760, "Hà Nam, ", "ng", "ày 05 tháng 3 năm 2026");
+                Line(60, 700, "QUYẾT ĐỊNH về việc giao chỉ tiêu");
+                document.NewPage();
+                Line(60, 800, "Nơi nhận:");
+                Line(60, 760, "Số:     34/QĐ-UBND");
+                Line(350, 300, "Nguyễn Văn An");
+                document.Close();
+            }
+
+            return path;
+        }
+
+        [Fact]
+        public void FindsTheNumberWhereItWasDrawnOnItsPage()
+        {
+            string letter = MakeLetter();
+            var matches = PdfTextFinder.FindText(letter, "Số:", 1, true);
+
+            var match = Assert.Single(matches);
+            Assert.Equal(1, match.Page);
+            var location = Assert.Single(match.Locations);
+            Assert.InRange(location.X, 58, 62);
+            Assert.InRange(location.Y, 759, 761);
+            Assert.InRange(location.Width, PdfTextFinder.GetTextWidth(12, "Số:"), PdfTextFinder.GetTextWidth(14, "Số:"));
+        }
+
+        [Fact]
+        public void SearchesEveryPageOrOnlyTheOneAskedFor()
+        {
+            string letter = MakeLetter();
+
+            var all = PdfTextFinder.FindText(letter, "Số:", 0, true);
+            Assert.Equal(new[] { 1, 2 }, all.ConvertAll(m => m.Page));
+
+            var date = Assert.Single(PdfTextFinder.FindText(letter, "ngày", 0, true));
+            Assert.Equal(1, date.Page);
+            Assert.InRange(Assert.Single(date.Locations).Y, 759, 761);
+            Assert.Empty(PdfTextFinder.FindText(letter, "ngày", 2, true));
+            Assert.Equal(2, Assert.Single(PdfTextFinder.FindText(letter, "Số: 34", 0, true)).Page);
+            Assert.Equal(2, Assert.Single(PdfTextFinder.FindText(letter, "Nguyễn Văn An", 2, true)).Page);
+            Assert.Empty(PdfTextFinder.FindText(letter, "Chủ tịch", 0, true));
+        }
+
+        [Fact]
+        public void TextSizesFollowTheTimesFont()
+        {
+            BaseFont times = BaseFont.CreateFont("times.ttf", BaseFont.IDENTITY_H, true, true, Resources2.times, null);
+
+            Assert.True(PdfTextFinder.GetTextWidth(10, "Số: 12/QĐ-UBND") > PdfTextFinder.GetTextWidth(10, "Số:"));
+            Assert.Equal(times.GetWidthPoint("Số: 12/QĐ-UBND", 10), PdfTextFinder.GetTextWidth(10, "Số: 12/QĐ-UBND"), 3);
+            Assert.Equal(times.GetAscentPoint("Ngày", 14) - times.GetDescentPoint("Ngày", 14), PdfTextFinder.GetLineHeight(14, "Ngày"), 3);
+            Assert.Equal(PdfTextFinder.GetLineHeight(14, "Ngày"), LocatedTextExtractor.GetTextHeight(14, "Ngày"), 3);
+        }
+    }
+}
