@@ -123,7 +123,7 @@ namespace PdfSigning
                 certChecker.OnlineCheckingAllowed = cryptoConfig.AllowedOnlineCheckingCert;
                 certChecker.OCSPCheckingAllowed = cryptoConfig.AllowedOCSPForCheckingSigningCert;
                 certChecker.CrlURLs = cryptoConfig.AdditionalCrls;
-                CertChecker.Status status = certChecker.Verify();
+                CertChecker.Status status = (CertChecker.Status)certChecker.Verify();
                 switch (status)
                 {
                     case CertChecker.Status.CertificateUnValid:

@@ -1,10 +1,8 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using VELTARA.Config;
 
 namespace PdfSigning
 {
@@ -28,7 +26,7 @@ namespace PdfSigning
                 return 2;
             }
 
-            Directory.CreateDirectory(CryptoConfig.WORKING_PATH);
+            AppBootstrap.Initialize();
             object[] values = constructor.GetParameters()
                 .Select((p, i) => i < count ? Convert.ChangeType(args[i + 1], p.ParameterType) : p.DefaultValue)
                 .ToArray();

@@ -3,12 +3,12 @@ namespace iText.IO.Image
 {
     public class ImageData
     {
-        internal readonly iTextSharp.text.Image Image;
-
         internal ImageData(iTextSharp.text.Image image)
         {
             Image = image;
         }
+
+        public iTextSharp.text.Image Image { get; }
     }
 
     public static class ImageDataFactory

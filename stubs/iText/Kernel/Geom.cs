@@ -5,6 +5,24 @@ namespace iText.Kernel.Geom
 {
     public class Rectangle
     {
+        private readonly float width;
+        private readonly float height;
+
+        public Rectangle(float x, float y, float width, float height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public float GetWidth()
+        {
+            return width;
+        }
+
+        public float GetHeight()
+        {
+            return height;
+        }
     }
 
     public class Point
