@@ -54,6 +54,9 @@ namespace VELTARACrypto
 
         public string[] CrlURLs { get; set; }
 
+        /// <summary>Certificates, besides those of the stores, that the chain may go through; they are not trusted roots.</summary>
+        public X509Certificate[] AdditionalCerts { get; set; }
+
         /// <summary>
         /// 0 when the certificate is good; else the <see cref="Status"/> that says what is wrong with it.
         /// <see cref="Status.Ok"/>: good, but its revocation was not checked because online checking is not allowed.
@@ -90,7 +93,8 @@ namespace VELTARACrypto
         private Status? CheckChain(out X509Certificate issuer)
         {
             List<X509Certificate> roots = StoreCertificates(StoreName.Root);
-            List<X509Certificate> authorities = roots.Concat(StoreCertificates(StoreName.CertificateAuthority)).ToList();
+            List<X509Certificate> authorities = roots.Concat(StoreCertificates(StoreName.CertificateAuthority))
+                .Concat(AdditionalCerts ?? new X509Certificate[0]).ToList();
             issuer = null;
             X509Certificate current = _cert;
             for (int depth = 0; depth < 10; depth++)

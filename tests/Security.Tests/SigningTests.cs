@@ -25,6 +25,7 @@ namespace Security.Tests
 
         public void Dispose()
         {
+            Settings(false, false, null, false);
             _pki.Dispose();
         }
 
@@ -55,9 +56,16 @@ namespace Security.Tests
         /// <summary>Chooses the certificate in the window's list, which starts its check, and waits for the check.</summary>
         internal static void Choose(Form form, string comboBox, System.Security.Cryptography.X509Certificates.X509Certificate2 cert)
         {
-            Pump(form);
             var certificates = Field<ComboBox>(form, comboBox);
-            certificates.SelectedItem = certificates.Items.Cast<CertInfo>().Single(c => c.X509.Thumbprint == cert.Thumbprint);
+            var clock = Stopwatch.StartNew();
+            CertInfo item;
+            while ((item = certificates.Items.Cast<CertInfo>().FirstOrDefault(c => c.X509.Thumbprint == cert.Thumbprint)) == null && clock.Elapsed < TimeSpan.FromSeconds(30))
+            {
+                Pump(form);
+            }
+
+            Pump(form);
+            certificates.SelectedItem = item;
             Pump(form);
         }
 

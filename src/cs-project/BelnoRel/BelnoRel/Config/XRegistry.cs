@@ -37,8 +37,10 @@ namespace VELTARA.Config
             }
         }
 
+        /// <summary>Writes the key through, so that other processes see its values at once (Mono keeps them in memory a while).</summary>
         public void Dispose()
         {
+            _key?.Flush();
             _key?.Dispose();
             _key = null;
         }

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using iTextSharp.text.pdf;
+using ObsaNor.Crypto;
+using PdfSigning;
+using VELTARA.Config;
+using VELTARA.PdfViewer;
+using Xunit;
+using static Security.Tests.TestSupport;
+
+namespace Security.Tests
+{
+    public class ViewerTests : IDisposable
+    {
+        private readonly TestPki _pki = new TestPki();
+
+        public void Dispose()
+        {
+            _pki.Dispose();
+        }
+
+        /// <summary>
+        /// Steps through the first window of that type to open, a step each tick of its message loop, until a step
+        /// says it is done; so the window's own events and workers go on between the steps.
+        /// </summary>
+        internal static void WhenShown<T>(Func<T, bool> step) where T : Form
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form != null && step(form))
+                {
+                    timer.Stop();
+                }
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void ACommentDrawnInFormCommentIsSignedInThatRectangleAndCanBeRemoved()
+        {
+            SigningTests.Settings(false, false, null, false);
+            var signer = _pki.AddSigner("CN=Lê Văn Cường, C=VN", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddYears(1));
+            using (var form = new FormComment(PdfTextFinderTests.MakeLetter()))
+            {
+                Call(form, "InternalOpenFile");
+                var viewer = Field<PdfViewer4Cmnt>(form, "_pdfViewer");
+                var commentAdded = (AddSignatureEventHandler)typeof(PdfViewer).GetField("SignatureAdded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
+                WhenShown<CertificateSignForm>(dialog =>
+                {
+                    var certificates = Field<ComboBox>(dialog, "cbCertificate");
+                    object mine = certificates.Items.Cast<VELTARACrypto.CertInfo>().FirstOrDefault(c => c.X509.Thumbprint == signer.Thumbprint);
+                    if (mine == null || !certificates.Enabled)
+                    {
+                        return false;
+                    }
+
+                    if (certificates.SelectedItem != mine)
+                    {
+                        certificates.SelectedItem = mine;
+                        return false;
+                    }
+
+                    Field<TextBox>(dialog, "txtDescription").Text = "Đồng ý ban hành";
+                    Call(dialog, "btnCheckMany_Click", null, EventArgs.Empty);
+                    return true;
+                });
+                commentAdded(viewer, new AddSignatureEventArgs(1, 120, 300, 200, 40, 0));
+
+                List<string> files = Field<List<string>>(form, "_currentFiles");
+                Assert.Equal(2, files.Count);
+                Assert.Equal(2, viewer.PageCount);
+                var reader = new PdfReader(files[1]);
+                float[] position = reader.AcroFields.GetFieldPositions(reader.AcroFields.GetSignatureNames().Single());
+                reader.Close();
+                Assert.Equal(new[] { 1f, 120, 300, 320, 340 }, position);
+                Assert.Contains("Signature is Valid.", SigningTests.Pdfsig(files[1]));
+
+                Call(form, "btnRemoveComments_Click", null, EventArgs.Empty);
+                Assert.Single(files);
+                Assert.False(Field<Button>(form, "btnSave").Enabled);
+            }
+
+            using (var form = new FormComment(PdfTextFinderTests.MakeLetter()))
+            {
+                Call(form, "FormComment_FormClosing", null, null);
+                Assert.Equal(14, form.SignResult.Status);
+            }
+        }
+
+        [Fact]
+        public void APointOnScreenMapsToThePagesUserSpaceAtEveryZoom()
+        {
+            using (var viewer = new PdfViewer { Size = new Size(300, 300) })
+            {
+                viewer.OpenFile(PdfTextFinderTests.MakeLetter(), false);
+                foreach (float zoom in new[] { 1f, 2f })
+                {
+                    viewer.SetZoom(zoom);
+                    float pixelsPerPoint = zoom * 96 / 72;
+                    Assert.True(viewer.ClientToPdf(new Point(viewer.PageMargin.Left + 40, viewer.PageMargin.Top + 60), out int page, out PointF pdf));
+                    Assert.Equal(0, page);
+                    Assert.InRange(pdf.X, 40 / pixelsPerPoint - 0.5, 40 / pixelsPerPoint + 0.5);
+                    Assert.InRange(pdf.Y, 842 - 60 / pixelsPerPoint - 0.5, 842 - 60 / pixelsPerPoint + 0.5);
+                }
+            }
+        }
+
+        [Fact]
+        public void SignaturesAlreadyInTheFileAreCheckedAndATamperedOneIsInvalid()
+        {
+            var signer = _pki.AddSigner("CN=Phạm Thị Dung, C=VN", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddYears(1));
+            string Sign()
+            {
+                string signed = Path.GetTempFileName();
+                new VELTARACrypto.PdfSigner(PdfTextFinderTests.MakeLetter(), signed, signer) { SignatureDescription = "Phạm Thị Dung" }
+                    .Sign(1, 300, 100, 150, 50, null, null);
+                return signed;
+            }
+
+            string beforeRevocation = Sign();
+            System.Threading.Thread.Sleep(1500);
+            _pki.Revoke(signer);
+            System.Threading.Thread.Sleep(1500);
+            string afterRevocation = Sign();
+
+            byte[] file = File.ReadAllBytes(beforeRevocation);
+            var state = PdfViewer.CheckSignatures(file, true, true, null, null).Single();
+            Assert.True(state.Valid, state.Message);
+            Assert.Equal(1, state.Page);
+            Assert.Equal(RectangleF.FromLTRB(300, 100, 450, 150), state.Bounds);
+
+            file[7] ^= 1;
+            state = PdfViewer.CheckSignatures(file, true, true, null, null).Single();
+            Assert.False(state.Valid);
+
+            state = PdfViewer.CheckSignatures(File.ReadAllBytes(afterRevocation), true, false, null, null).Single();
+            Assert.Equal("Chữ ký không hợp lệ: " + StringTable.ReadString(12076), state.Message);
+        }
+
+        [Fact]
+        public void TheEvaluationPeriodEndsTheProgramAfterThirtyDays()
+        {
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(FormComment).Assembly.Location), "Security.exe");
+            object FirstUse(object value = null)
+            {
+                // Mono writes a registry key to disk when it is closed, so each change gets a key of its own.
+                using (var root = new XRegistry("SOFTWARE\\VELTARA"))
+                {
+                    object before = root.Read("FirstUse");
+                    if (value != null)
+                    {
+                        root.Write("FirstUse", value);
+                    }
+
+                    return before;
+                }
+            }
+
+            object firstUse = FirstUse() ?? DateTime.Now.ToString("o", CultureInfo.InvariantCulture);
+            try
+            {
+                foreach (DateTime start in new[] { DateTime.Now.AddDays(-31), DateTime.Now.AddDays(5) })
+                {
+                    FirstUse(start.ToString("o", CultureInfo.InvariantCulture));
+                    var run = new ProcessStartInfo("mono", "\"" + exe + "\" FormComment \"" + PdfTextFinderTests.MakeLetter() + "\"")
+                    {
+                        RedirectStandardOutput = true,
+                        UseShellExecute = false
+                    };
+                    using (Process program = Process.Start(run))
+                    {
+                        Assert.True(program.WaitForExit(60000));
+                        Assert.NotEqual(0, program.ExitCode);
+                        Assert.Equal("", program.StandardOutput.ReadToEnd());
+                    }
+                }
+            }
+            finally
+            {
+                FirstUse(firstUse);
+            }
+        }
+    }
+}
