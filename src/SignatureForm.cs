@@ -163,33 +163,33 @@ namespace PdfSigning
 				certChecker2.OnlineCheckingAllowed = this.cryptoConfig.AllowedOnlineCheckingCert;
 				certChecker2.OCSPCheckingAllowed = this.cryptoConfig.AllowedOCSPForCheckingSigningCert;
 				certChecker2.CrlURLs = this.cryptoConfig.AdditionalCrls;
-				switch (certChecker.Verify())
+				switch ((CertChecker.Status)certChecker.Verify())
 				{
-				case CheckStatus.No_Status:
+				case 0:
 				default:
 					this.certCheckWorker.ReportProgress(100);
 					break;
-				case CheckStatus.Certificate_Not_Found:
+				case CertChecker.Status.CertificateUnValid:
 					throw new Exception(StringTable.ReadString(11623));
-				case CheckStatus.Certificate_Parsing_Error:
+				case CertChecker.Status.ChainBuildingError:
 					throw new Exception(StringTable.ReadString(11676));
-				case CheckStatus.Certificate_Expired:
+				case CertChecker.Status.InvalidInput:
 					throw new Exception(StringTable.ReadString(11739));
-				case CheckStatus.Certificate_Revoked:
+				case CertChecker.Status.InvalidSignatureByCA:
 					throw new Exception(StringTable.ReadString(11798));
-				case CheckStatus.CA_Validation_Error:
+				case CertChecker.Status.NoOCSPURL:
 					throw new Exception(StringTable.ReadString(11875));
-				case CheckStatus.Certificate_Signature_Failure:
+				case CertChecker.Status.NoRevocationURL:
 					throw new Exception(StringTable.ReadString(11934));
-				case CheckStatus.Download_Failure:
+				case CertChecker.Status.OtherError:
 					throw new Exception(StringTable.ReadString(12001));
-				case CheckStatus.Certificate_In_ValidAfter:
+				case CertChecker.Status.Revoked:
 					throw new Exception(StringTable.ReadString(12076));
-				case CheckStatus.Certificate_Self_Signed:
+				case CertChecker.Status.UnableToCheckRevocation:
 					throw new Exception(StringTable.ReadString(12210));
-				case CheckStatus.Certificate_Unrecognized_ErrorCode:
+				case CertChecker.Status.Valid:
 					throw new Exception(StringTable.ReadString(12281));
-				case CheckStatus.Success:
+				case CertChecker.Status.Ok:
 					this.certCheckWorker.ReportProgress(100, StringTable.ReadString(12334));
 					break;
 				}

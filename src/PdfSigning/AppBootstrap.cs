@@ -20,6 +20,14 @@ namespace PdfSigning
         }
 
         /// <summary>
+        /// Reads the program's resources from its main (culture-neutral) resources.
+        /// </summary>
+        public static void SetDefaultResource()
+        {
+            Resources2.Culture = CultureInfo.InvariantCulture;
+        }
+
+        /// <summary>
         /// The evaluation period starts at the first use, recorded under the product's registry root; once it has
         /// passed (or the record is unreadable or lies in the future), every running process of this program ends.
         /// </summary>

@@ -180,15 +180,23 @@ namespace VELTARACrypto
                 BaseFont times = BaseFont.CreateFont("times.ttf", BaseFont.IDENTITY_H, BaseFont.EMBEDDED, true, Resources2.times, null);
                 var font = new Font(times, DescriptionFontSize, DescriptionStyleItalic ? Font.ITALIC : Font.NORMAL,
                     TextColor == null ? BaseColor.Black : TextColor.BaseColor);
-                if (DescriptionFontSize <= 0)
+                ColumnText Column()
                 {
-                    font.Size = iTextSharp.text.pdf.PdfSignatureAppearance.FitText(font, SignatureDescription, textArea, -1, PdfWriter.RUN_DIRECTION_DEFAULT);
+                    var column = new ColumnText(layer);
+                    column.SetSimpleColumn(new Phrase(SignatureDescription, font), textArea.Left, textArea.Bottom, textArea.Right, textArea.Top,
+                        font.Size * 1.15f, Element.ALIGN_LEFT);
+                    return column;
                 }
 
-                var column = new ColumnText(layer);
-                column.SetSimpleColumn(new Phrase(SignatureDescription, font), textArea.Left, textArea.Bottom, textArea.Right, textArea.Top,
-                    font.Size * 1.15f, Element.ALIGN_LEFT);
-                column.Go();
+                // A size of 0 fits the text: the largest size at which all of it goes into the area.
+                if (DescriptionFontSize <= 0)
+                {
+                    for (font.Size = textArea.Height; font.Size > 1 && ColumnText.HasMoreText(Column().Go(true)); font.Size -= 0.5f)
+                    {
+                    }
+                }
+
+                Column().Go();
             }
         }
 

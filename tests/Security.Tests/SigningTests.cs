@@ -39,18 +39,17 @@ namespace Security.Tests
             CryptoConfig.SetConfigByKey(ConfigKey.AdditionalCrls, "");
         }
 
-        /// <summary>Lets the window's background workers finish and their reports reach it, as its message loop would.</summary>
+        /// <summary>Lets the window's background workers finish and their reports and completions reach it, as its message loop would.</summary>
         internal static void Pump(Form form)
         {
             var workers = form.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Where(f => f.FieldType == typeof(BackgroundWorker)).Select(f => (BackgroundWorker)f.GetValue(form)).ToList();
             var clock = Stopwatch.StartNew();
-            do
+            for (int idle = 0; idle < 5 && clock.Elapsed < TimeSpan.FromSeconds(60); idle = workers.Any(w => w.IsBusy) ? 0 : idle + 1)
             {
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            while (workers.Any(w => w.IsBusy) && clock.Elapsed < TimeSpan.FromSeconds(60));
         }
 
         /// <summary>Chooses the certificate in the window's list, which starts its check, and waits for the check.</summary>

@@ -248,7 +248,7 @@ namespace ObsaNor.Crypto
             if (_btnSign.Text == StringTable.ReadString(18040))
             {
                 _btnSign.Enabled = false;
-                SignDocumentForm form = new SignDocumentForm(_documents[_documents.Count - 1]);
+                PdfSignForm form = new PdfSignForm(_documents[_documents.Count - 1]);
                 if (form.ShowDialog(this) == DialogResult.OK)
                 {
                     pdfViewer.OpenFile(form.TempOutputPath, true);

@@ -615,7 +615,7 @@ namespace PdfSigning
                 {
                     tsaClient = new iText.Signatures.TSAClientBouncyCastle(_config.TsaAddress, null, null, 4096, StringTable.ReadString(12967));
                 }
-                int w = _posX - _profile.SignatureHeight / 2;
+                int w = _posX - _profile.SignatureWidth / 2;
                 int h = _posY - _profile.SignatureHeight / 2;
                 pdfSigner.Sign(_pageNumber, w, h, _profile.SignatureWidth, _profile.SignatureHeight, tsaClient, null);
             }

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using iTextSharp.text.pdf;
+using ObsaNor.Crypto;
+using PdfSigning;
+using VELTARA.Config;
+using Xunit;
+using static Security.Tests.TestSupport;
+
+namespace Security.Tests
+{
+    public class ApprovalTests : IDisposable
+    {
+        private readonly TestPki _pki = new TestPki();
+        private readonly X509Certificate2 _signer;
+
+        public ApprovalTests()
+        {
+            SigningTests.Settings(false, false, null, false);
+            _signer = _pki.AddSigner("CN=Hoàng Văn Em, O=Sở Tư pháp, C=VN", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddYears(1));
+            Directory.CreateDirectory(CryptoConfig.WORKING_PATH);
+            File.Delete(CryptoConfig.SIGNATURE_PROFILE_PATH);
+            var config = new CryptoConfig();
+            config.PdfSignerProfiles.Add(new SignatureProfile
+            {
+                Name = "Cá nhân", ProfileType = SignatureProfile.PROFILE_TYPE_CA_NHAN, Mode = 2, ShowLabel = true, ShowOrg = true,
+                SignatureWidth = 180, SignatureHeight = 60, Image = CryptoConfig.BitmapToBase64(Resources2.quoc_huy_vietnam)
+            });
+            config.PdfSignerProfiles.Add(new SignatureProfile
+            {
+                Name = "Tổ chức", ProfileType = SignatureProfile.PROFILE_TYPE_TO_CHUC, Mode = 0, ShowDate = true,
+                SignatureWidth = 200, SignatureHeight = 80, FontSize = 9
+            });
+            config.SaveProfiles();
+        }
+
+        public void Dispose()
+        {
+            _pki.Dispose();
+        }
+
+        /// <summary>Opens the dialog as its window shows it, chooses the certificate and signs, as the user would.</summary>
+        private void Sign(Form dialog, string shown, string certificates, string signButton)
+        {
+            Call(dialog, shown, null, EventArgs.Empty);
+            SigningTests.Choose(dialog, certificates, _signer);
+            if (dialog.DialogResult != DialogResult.OK)
+            {
+                Call(dialog, signButton, null, EventArgs.Empty);
+                SigningTests.Pump(dialog);
+            }
+
+            Assert.True(dialog.DialogResult == DialogResult.OK, dialog.Controls.OfType<StatusStrip>().Single().Items[0].Text);
+        }
+
+        /// <summary>The signature's place, and whether its appearance holds an image and the times font's text.</summary>
+        private static (float[] place, bool image, bool text) Signature(string file)
+        {
+            var reader = new PdfReader(file);
+            try
+            {
+                float[] place = reader.AcroFields.GetFieldPositions(reader.AcroFields.GetSignatureNames().Single());
+                var objects = Enumerable.Range(1, reader.XrefSize - 1).Select(i => reader.GetPdfObject(i)).OfType<PdfDictionary>().ToList();
+                return (place,
+                    objects.Any(o => PdfName.Image.Equals(o.GetAsName(PdfName.Subtype))),
+                    objects.Any(o => PdfName.Font.Equals(o.GetAsName(PdfName.TYPE)) && o.GetAsName(PdfName.Basefont).ToString().Contains("LiberationSerif")));
+            }
+            finally
+            {
+                reader.Close();
+            }
+        }
+
+        [Fact]
+        public void SignatureFormCentresThePersonalSignatureOnThePointWithImageAndText()
+        {
+            using (var form = new SignatureForm(PdfTextFinderTests.MakeLetter(), 2, 300, 400))
+            {
+                Sign(form, "SignatureForm_Shown", "certificateComboBox", "SignButton_Click");
+                var (place, image, text) = Signature(form.OutputPath);
+                Assert.Equal(new[] { 2f, 210, 370, 390, 430 }, place);
+                Assert.True(image && text);
+            }
+        }
+
+        [Fact]
+        public void PdfSignFormCentresTheOrganisationSignatureOnThePointAsText()
+        {
+            using (var form = new PdfSignForm(PdfTextFinderTests.MakeLetter(), 1, 300, 400))
+            {
+                Sign(form, "Form_Shown", "comboCertificates", "ButtonSign_Click");
+                var (place, image, text) = Signature(form.TempOutputPath);
+                Assert.Equal(new[] { 1f, 200, 360, 400, 440 }, place);
+                Assert.False(image);
+                Assert.True(text);
+            }
+        }
+
+        [Fact]
+        public void WithoutThePersonalProfileSignatureFormSaysSoAndSignsNothing()
+        {
+            File.Delete(CryptoConfig.SIGNATURE_PROFILE_PATH);
+            using (var form = new SignatureForm(PdfTextFinderTests.MakeLetter(), 1, 300, 400))
+            {
+                Call(form, "SignatureForm_Shown", null, EventArgs.Empty);
+                SigningTests.Choose(form, "certificateComboBox", _signer);
+                Call(form, "SignButton_Click", null, EventArgs.Empty);
+                Assert.Equal(StringTable.ReadString(22167), Field<ToolStripStatusLabel>(form, "statusLabel").Text);
+                Assert.Null(form.OutputPath);
+            }
+        }
+    }
+}
