@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using VELTARA.Config;
 
 namespace PdfSigning
@@ -25,6 +26,14 @@ namespace PdfSigning
         public static void SetDefaultResource()
         {
             Resources2.Culture = CultureInfo.InvariantCulture;
+        }
+
+        /// <summary>
+        /// Shows dates and numbers of the window in Vietnamese.
+        /// </summary>
+        public static void LocalizationControl()
+        {
+            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(StringTable.ReadString(19365));
         }
 
         /// <summary>

@@ -182,7 +182,7 @@ namespace VELTARACrypto
                     TextColor == null ? BaseColor.Black : TextColor.BaseColor);
                 ColumnText Column()
                 {
-                    var column = new ColumnText(layer);
+                    var column = new ColumnText(layer) { UseAscender = true };
                     column.SetSimpleColumn(new Phrase(SignatureDescription, font), textArea.Left, textArea.Bottom, textArea.Right, textArea.Top,
                         font.Size * 1.15f, Element.ALIGN_LEFT);
                     return column;

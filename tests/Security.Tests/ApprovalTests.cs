@@ -43,10 +43,11 @@ namespace Security.Tests
         }
 
         /// <summary>Opens the dialog as its window shows it, chooses the certificate and signs, as the user would.</summary>
-        private void Sign(Form dialog, string shown, string certificates, string signButton)
+        internal static void Sign(Form dialog, string shown, string certificates, string signButton, X509Certificate2 signer)
         {
+            Assert.NotEqual(IntPtr.Zero, dialog.Handle);
             Call(dialog, shown, null, EventArgs.Empty);
-            SigningTests.Choose(dialog, certificates, _signer);
+            SigningTests.Choose(dialog, certificates, signer);
             if (dialog.DialogResult != DialogResult.OK)
             {
                 Call(dialog, signButton, null, EventArgs.Empty);
@@ -56,17 +57,17 @@ namespace Security.Tests
             Assert.True(dialog.DialogResult == DialogResult.OK, dialog.Controls.OfType<StatusStrip>().Single().Items[0].Text);
         }
 
-        /// <summary>The signature's place, and whether its appearance holds an image and the times font's text.</summary>
-        private static (float[] place, bool image, bool text) Signature(string file)
+        /// <summary>The first signature's place, whether an appearance shows an image, and how many appearances show text.</summary>
+        internal static (float[] place, bool image, int texts) Signature(string file)
         {
             var reader = new PdfReader(file);
             try
             {
-                float[] place = reader.AcroFields.GetFieldPositions(reader.AcroFields.GetSignatureNames().Single());
-                var objects = Enumerable.Range(1, reader.XrefSize - 1).Select(i => reader.GetPdfObject(i)).OfType<PdfDictionary>().ToList();
+                float[] place = reader.AcroFields.GetFieldPositions(reader.AcroFields.GetSignatureNames().First());
+                var forms = Enumerable.Range(1, reader.XrefSize - 1).Select(i => reader.GetPdfObject(i)).OfType<PrStream>().ToList();
                 return (place,
-                    objects.Any(o => PdfName.Image.Equals(o.GetAsName(PdfName.Subtype))),
-                    objects.Any(o => PdfName.Font.Equals(o.GetAsName(PdfName.TYPE)) && o.GetAsName(PdfName.Basefont).ToString().Contains("LiberationSerif")));
+                    forms.Any(o => PdfName.Image.Equals(o.GetAsName(PdfName.Subtype))),
+                    forms.Count(o => PdfName.Form.Equals(o.GetAsName(PdfName.Subtype)) && System.Text.Encoding.ASCII.GetString(PdfReader.GetStreamBytes(o)).Contains("Tj")));
             }
             finally
             {
@@ -79,10 +80,11 @@ namespace Security.Tests
         {
             using (var form = new SignatureForm(PdfTextFinderTests.MakeLetter(), 2, 300, 400))
             {
-                Sign(form, "SignatureForm_Shown", "certificateComboBox", "SignButton_Click");
+                Sign(form, "SignatureForm_Shown", "certificateComboBox", "SignButton_Click", _signer);
                 var (place, image, text) = Signature(form.OutputPath);
                 Assert.Equal(new[] { 2f, 210, 370, 390, 430 }, place);
-                Assert.True(image && text);
+                Assert.True(image);
+                Assert.Equal(1, text);
             }
         }
 
@@ -91,11 +93,11 @@ namespace Security.Tests
         {
             using (var form = new PdfSignForm(PdfTextFinderTests.MakeLetter(), 1, 300, 400))
             {
-                Sign(form, "Form_Shown", "comboCertificates", "ButtonSign_Click");
+                Sign(form, "Form_Shown", "comboCertificates", "ButtonSign_Click", _signer);
                 var (place, image, text) = Signature(form.TempOutputPath);
                 Assert.Equal(new[] { 1f, 200, 360, 400, 440 }, place);
                 Assert.False(image);
-                Assert.True(text);
+                Assert.Equal(1, text);
             }
         }
 

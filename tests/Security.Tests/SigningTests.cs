@@ -95,7 +95,7 @@ namespace Security.Tests
                     Assert.True(Field<Button>(form, "signButton").Enabled);
                     Field<TextBox>(form, "outputPathTextBox").Text = to;
                     Call(form, "SignButton_Click", null, EventArgs.Empty);
-                    Assert.Equal(0, form.SignResult.Status);
+                    Assert.True(form.SignResult.Status == 0, form.SignResult.Message);
                     Assert.Equal(to, form.SignResult.FileServer);
                 }
             }
@@ -128,7 +128,7 @@ namespace Security.Tests
                 Choose(form, "cb_cert", signer);
                 Field<TextBox>(form, "txtOutputFilePath").Text = output;
                 Call(form, "cmdSignDoc_Click", null, EventArgs.Empty);
-                Assert.Equal(0, form.SignResult.Status);
+                Assert.True(form.SignResult.Status == 0, form.SignResult.Message);
             }
 
             Assert.Contains("Signature is Valid.", Pdfsig(output));

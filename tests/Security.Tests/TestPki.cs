@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -10,7 +11,7 @@ using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using BcCertificate = Org.BouncyCastle.X509.X509Certificate;
@@ -53,18 +54,19 @@ namespace Security.Tests
         {
             AsymmetricCipherKeyPair key = NewKey();
             BcCertificate cert = Issue(subject, key.Public, Ca, _caKey.Private, notBefore, notAfter, false);
-            var store = new Pkcs12StoreBuilder().Build();
-            store.SetKeyEntry("signer", new AsymmetricKeyEntry(key.Private), new[] { new X509CertificateEntry(cert) });
-            var pfx = new System.IO.MemoryStream();
-            store.Save(pfx, "test".ToCharArray(), Random);
-            var signer = new X509Certificate2(pfx.ToArray(), "test", X509KeyStorageFlags.Exportable);
-            Add(StoreName.My, signer);
             // Mono's store finds a certificate's key in the key container named after the hash its signature signs.
             string containerName = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA256", cert.GetTbsCertificate())).Replace("-", "");
             var container = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = containerName });
-            container.ImportParameters(((RSA)signer.PrivateKey).ExportParameters(true));
+            container.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)key.Private));
             container.PersistKeyInCsp = true;
             _keys.Add(container);
+            var added = new X509Certificate2(cert.GetEncoded());
+            Add(StoreName.My, added);
+            // Opened again, the store reads the certificate from its file with its key, as a program started afterwards would.
+            var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            X509Certificate2 signer = store.Certificates.Find(X509FindType.FindByThumbprint, added.Thumbprint, false)[0];
+            store.Close();
             return signer;
         }
 
@@ -105,7 +107,17 @@ namespace Security.Tests
         {
             var generator = new RsaKeyPairGenerator();
             generator.Init(new KeyGenerationParameters(Random, 2048));
-            return generator.GenerateKeyPair();
+            // Mono's store leaves out a key container whose private numbers are a byte short of their full length, so
+            // such a key is drawn again.
+            while (true)
+            {
+                AsymmetricCipherKeyPair key = generator.GenerateKeyPair();
+                var numbers = (RsaPrivateCrtKeyParameters)key.Private;
+                if (numbers.Exponent.BitLength > 2040 && new[] { numbers.P, numbers.Q, numbers.DP, numbers.DQ, numbers.QInv }.All(n => n.BitLength > 1016))
+                {
+                    return key;
+                }
+            }
         }
 
         private BcCertificate Issue(string subject, AsymmetricKeyParameter publicKey, BcCertificate issuer, AsymmetricKeyParameter issuerKey,

@@ -28,17 +28,30 @@ namespace Security.Tests
 
         /// <summary>
         /// Steps through the first window of that type to open, a step each tick of its message loop, until a step
-        /// says it is done; so the window's own events and workers go on between the steps.
+        /// says it is done; so the window's own events and workers go on between the steps, and none is taken while
+        /// the window's own code is in a DoEvents call, where a user's click would not land either.
         /// </summary>
         internal static void WhenShown<T>(Func<T, bool> step) where T : Form
         {
             var timer = new Timer { Interval = 200 };
+            var clock = Stopwatch.StartNew();
             timer.Tick += (s, e) =>
             {
+                string inner = new StackTrace().GetFrames().Select(f => f.GetMethod()?.Name).FirstOrDefault(n => n == "DoEvents" || n == "RunLoop");
+                if (inner == "DoEvents")
+                {
+                    return;
+                }
+
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
                 if (form != null && step(form))
                 {
                     timer.Stop();
+                }
+                else if (clock.Elapsed > TimeSpan.FromSeconds(90))
+                {
+                    timer.Stop();
+                    form?.Close();
                 }
             };
             timer.Start();

@@ -341,7 +341,7 @@ namespace ObsaNor.Crypto
             if (btnSign.Text == "Ký PDF")
             {
                 SignatureDialog addSignatureForm;
-                foreach (VELTARA.Config.SignatureProfile profile in m_CONFIG.PdfSignerProfiles)
+                foreach (ObsaNor.Crypto.SignatureProfile profile in m_CONFIG.PdfSignerProfiles)
                     if (profile.ProfileType == 1)
                         signerArea = profile;
                     else if (profile.ProfileType == 2)
@@ -412,7 +412,9 @@ namespace ObsaNor.Crypto
                                 FileName = pdfFilePath,
                                 FileServer = server,
                                 Message = "Đã lưu",
-                                Status = 0
+                                Status = 0,
+                                DocumentNumber = txtIssuedNumber.Text.Trim(),
+                                DocumentDate = dtp_issued_date_signer.Value.ToString(CryptoConfig.DATE_TIME_FORMAT)
                             };
                             this.DialogResult = System.Windows.Forms.DialogResult.OK;
                         }

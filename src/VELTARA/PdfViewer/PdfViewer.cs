@@ -381,7 +381,11 @@ namespace VELTARA.PdfViewer
 
         protected override void Dispose(bool disposing)
         {
-            CloseDocument();
+            if (disposing)
+            {
+                CloseDocument();
+            }
+
             base.Dispose(disposing);
         }
 

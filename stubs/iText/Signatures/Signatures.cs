@@ -45,6 +45,9 @@ namespace iText.Signatures
 
     public class TSAClientBouncyCastle : ITSAClient
     {
+        /// <summary>The digest when the caller names none, as iText's own default.</summary>
+        private const string DefaultDigestAlgorithm = "SHA-256";
+
         private readonly string tsaUrl;
         private readonly string tsaUsername;
         private readonly string tsaPassword;
@@ -57,7 +60,7 @@ namespace iText.Signatures
             tsaUsername = username;
             tsaPassword = password;
             tokenSizeEstimate = tokSzEstimate;
-            this.digestAlgorithm = digestAlgorithm;
+            this.digestAlgorithm = string.IsNullOrEmpty(digestAlgorithm) ? DefaultDigestAlgorithm : digestAlgorithm;
         }
 
         public int GetTokenSizeEstimate()

@@ -1,0 +1,156 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using iTextSharp.text.pdf;
+using ObsaNor.Crypto;
+using PdfSigning;
+using VELTARA.Config;
+using Xunit;
+using static Security.Tests.TestSupport;
+
+namespace Security.Tests
+{
+    public class IssuingTests : IDisposable
+    {
+        private static readonly DateTime IssuedDate = new DateTime(2026, 3, 5);
+        private readonly TestPki _pki = new TestPki();
+        private readonly X509Certificate2 _signer;
+
+        public IssuingTests()
+        {
+            SigningTests.Settings(false, false, null, false);
+            _signer = _pki.AddSigner("CN=Trịnh Văn Phúc, O=UBND tỉnh Hà Nam, C=VN", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddYears(1));
+            Directory.CreateDirectory(CryptoConfig.WORKING_PATH);
+            File.Delete(CryptoConfig.SIGNATURE_PROFILE_PATH);
+            var config = new CryptoConfig();
+            config.PdfSignerProfiles.Add(new SignatureProfile { Name = "Số CV đi", ProfileType = SignatureProfile.PROFILE_TYPE_SO_CV_DI, FontSize = 13 });
+            config.PdfSignerProfiles.Add(new SignatureProfile { Name = "Ngày CV đi", ProfileType = SignatureProfile.PROFILE_TYPE_NGAY_CV_DI, FontSize = 13 });
+            config.PdfSignerProfiles.Add(new SignatureProfile
+            {
+                Name = "Tổ chức", ProfileType = SignatureProfile.PROFILE_TYPE_TO_CHUC, Mode = 0, ShowLabel = true,
+                SignatureWidth = 180, SignatureHeight = 60, SignerName = "Trịnh Văn Phúc"
+            });
+            config.SaveProfiles();
+        }
+
+        public void Dispose()
+        {
+            _pki.Dispose();
+        }
+
+        /// <summary>A decision laid out as an official letter: number and date left blank, the signer's name under the title.</summary>
+        internal static string MakeOfficialLetter()
+        {
+            string path = Path.GetTempFileName();
+            using (var stream = new FileStream(path, FileMode.Create))
+            {
+                var document = new iTextSharp.text.Document(iTextSharp.text.PageSize.A4);
+                PdfWriter writer = PdfWriter.GetInstance(document, stream);
+                document.Open();
+                BaseFont font = BaseFont.CreateFont("times.ttf", BaseFont.IDENTITY_H, true, true, Resources2.times, null);
+                PdfContentByte canvas = writer.DirectContent;
+                void Line(float x, float y, params string[] words)
+                {
+                    canvas.BeginText();
+                    canvas.SetFontAndSize(font, 13);
+                    canvas.SetTextMatrix(x, y);
+                    foreach (string word in words)
+                    {
+                        canvas.ShowText(word);
+                    }
+
+                    canvas.EndText();
+                }
+
+                Line(60, 800, "ỦY BAN NHÂN DÂN");
+                Line(320, 800, "CỘNG HÒA XÃ HỘI CHỦ NGHĨA VIỆT NAM");
+                Line(70, 770, "Số:");
+                Line(320, 770, "Hà Nam, ", "ngày", "        ", "tháng", "        ", "năm", "            ");
+                Line(230, 720, "QUYẾT ĐỊNH");
+                Line(60, 690, "Về việc ban hành quy chế làm việc của Ủy ban nhân dân tỉnh.");
+                Line(380, 600, "CHỦ TỊCH");
+                Line(370, 520, "Trịnh Văn Phúc");
+                document.Close();
+            }
+
+            return path;
+        }
+
+        private static float[] Anchor(string file, string text)
+        {
+            var location = PdfTextFinder.FindText(file, text, 1, true).Single().Locations.Last();
+            return new[] { location.X + location.Width, location.Y };
+        }
+
+        [Fact]
+        public void SignatureDialogStampsNumberDayMonthYearAfterTheirWordsAndSignsAboveTheName()
+        {
+            string letter = MakeOfficialLetter();
+            using (var dialog = new SignatureDialog(letter, "12/QĐ-UBND", IssuedDate, true, true, true, true, true))
+            {
+                ApprovalTests.Sign(dialog, "SignatureDialog_Shown", "cbCerts", "btSign_Click", _signer);
+                var reader = new PdfReader(dialog.TempOutputPath);
+                AcroFields fields = reader.AcroFields;
+                var places = fields.GetSignatureNames().Select(n => fields.GetFieldPositions(n)).ToList();
+                reader.Close();
+                Assert.Equal(5, places.Count);
+                Assert.Contains("Signature is Valid.", SigningTests.Pdfsig(dialog.TempOutputPath));
+                Assert.Equal(5, ApprovalTests.Signature(dialog.TempOutputPath).texts);
+
+                foreach ((string anchor, float[] place) in new[] { "Số:", "ngày", "tháng", "năm" }.Zip(places, (a, p) => (a, p)))
+                {
+                    float[] after = Anchor(letter, anchor);
+                    Assert.InRange(place[1], after[0], after[0] + 8);
+                    Assert.InRange(place[2], after[1] - 8, after[1]);
+                }
+
+                float[] name = Anchor(letter, "Trịnh Văn Phúc");
+                Assert.InRange(places[4][2], name[1], name[1] + 15);
+            }
+        }
+
+        [Fact]
+        public void SignatureDialogWithoutTheNumberSaysSoAndSignsNothing()
+        {
+            using (var dialog = new SignatureDialog(MakeOfficialLetter(), "", IssuedDate, true, false, false, false, true))
+            {
+                Call(dialog, "SignatureDialog_Shown", null, EventArgs.Empty);
+                SigningTests.Choose(dialog, "cbCerts", _signer);
+                Call(dialog, "btSign_Click", null, EventArgs.Empty);
+                Assert.Equal(StringTable.ReadString(19569), Field<ToolStripStatusLabel>(dialog, "toolStripStatusLabel1").Text);
+                Assert.Null(dialog.TempOutputPath);
+            }
+        }
+
+        [Fact]
+        public void SignDialogSignsTheChosenPartOfTheDateAtThePoint()
+        {
+            foreach ((string part, string text) in new[] { ("rdbNow", "05"), ("rdbThisYear", "2026") })
+            {
+                using (var dialog = new SignDialog(MakeOfficialLetter(), IssuedDate, 1, 300, 400))
+                {
+                    Field<RadioButton>(dialog, part).Checked = true;
+                    ApprovalTests.Sign(dialog, "Sign_Shown", "cboCert", "btnSign_Click", _signer);
+                    float[] place = ApprovalTests.Signature(dialog.TempPath).place;
+                    Assert.Equal(new[] { 1f, 284, 392 }, place.Take(3));
+                    Assert.Equal((int)PdfTextFinder.GetTextWidth(14, text) + 10, place[3] - place[1]);
+                    Assert.Equal(1, ApprovalTests.Signature(dialog.TempPath).texts);
+                }
+            }
+        }
+
+        [Fact]
+        public void CertificateSigningFormSignsTheNumberAtThePoint()
+        {
+            using (var dialog = new CertificateSigningForm(MakeOfficialLetter(), "12/QĐ-UBND", 1, 300, 400))
+            {
+                ApprovalTests.Sign(dialog, "FormShown", "certComboBox", "SignButtonClick", _signer);
+                var (place, _, texts) = ApprovalTests.Signature(dialog.TempPath);
+                Assert.Equal(new[] { 1f, 284, 392, 284 + (int)PdfTextFinder.GetTextWidth(14, "12/QĐ-UBND") + 5 }, place.Take(4));
+                Assert.Equal(1, texts);
+            }
+        }
+    }
+}
