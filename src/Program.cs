@@ -9,8 +9,8 @@ namespace PdfSigning
     internal static class Program
     {
         /// <summary>
-        /// Security.exe &lt;window&gt; [arguments]: shows the window made with those constructor arguments,
-        /// then prints its SignResult, if it has one, as JSON.
+        /// Security.exe &lt;window&gt; [arguments]: shows the window made with those constructor arguments as a dialog,
+        /// which closes once the window sets its DialogResult, then prints its SignResult, if it has one, as JSON.
         /// </summary>
         [STAThread]
         private static int Main(string[] args)
@@ -32,7 +32,7 @@ namespace PdfSigning
                 .ToArray();
             Application.EnableVisualStyles();
             Form form = (Form)constructor.Invoke(values);
-            Application.Run(form);
+            form.ShowDialog();
             PropertyInfo result = window.GetProperty("SignResult");
             if (result != null)
             {

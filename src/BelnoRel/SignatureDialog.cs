@@ -665,6 +665,8 @@ namespace PdfSigning
 			}
 			catch (Exception ex)
 			{
+				// Mono's Invoke wraps what the call throws, which .NET's throws as it is: the message is the call's.
+				ex = (ex as System.Reflection.TargetInvocationException)?.InnerException ?? ex;
 				e.Result = ex;
 				backgroundWorkerSign.ReportProgress(100, ex);
 			}

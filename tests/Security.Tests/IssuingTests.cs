@@ -43,39 +43,15 @@ namespace Security.Tests
         /// <summary>A decision laid out as an official letter: number and date left blank, the signer's name under the title.</summary>
         internal static string MakeOfficialLetter()
         {
-            string path = Path.GetTempFileName();
-            using (var stream = new FileStream(path, FileMode.Create))
-            {
-                var document = new iTextSharp.text.Document(iTextSharp.text.PageSize.A4);
-                PdfWriter writer = PdfWriter.GetInstance(document, stream);
-                document.Open();
-                BaseFont font = BaseFont.CreateFont("times.ttf", BaseFont.IDENTITY_H, true, true, Resources2.times, null);
-                PdfContentByte canvas = writer.DirectContent;
-                void Line(float x, float y, params string[] words)
-                {
-                    canvas.BeginText();
-                    canvas.SetFontAndSize(font, 13);
-                    canvas.SetTextMatrix(x, y);
-                    foreach (string word in words)
-                    {
-                        canvas.ShowText(word);
-                    }
-
-                    canvas.EndText();
-                }
-
-                Line(60, 800, "ỦY BAN NHÂN DÂN");
-                Line(320, 800, "CỘNG HÒA XÃ HỘI CHỦ NGHĨA VIỆT NAM");
-                Line(70, 770, "Số:");
-                Line(320, 770, "Hà Nam, ", "ngày", "        ", "tháng", "        ", "năm", "            ");
-                Line(230, 720, "QUYẾT ĐỊNH");
-                Line(60, 690, "Về việc ban hành quy chế làm việc của Ủy ban nhân dân tỉnh.");
-                Line(380, 600, "CHỦ TỊCH");
-                Line(370, 520, "Trịnh Văn Phúc");
-                document.Close();
-            }
-
-            return path;
+            return PdfTextFinderTests.MakePdf(13,
+                (60, 800, new[] { "ỦY BAN NHÂN DÂN" }),
+                (320, 800, new[] { "CỘNG HÒA XÃ HỘI CHỦ NGHĨA VIỆT NAM" }),
+                (70, 770, new[] { "Số:" }),
+                (320, 770, new[] { "Hà Nam, ", "ngày", "        ", "tháng", "        ", "năm", "            " }),
+                (230, 720, new[] { "QUYẾT ĐỊNH" }),
+                (60, 690, new[] { "Về việc ban hành quy chế làm việc của Ủy ban nhân dân tỉnh." }),
+                (380, 600, new[] { "CHỦ TỊCH" }),
+                (370, 520, new[] { "Trịnh Văn Phúc" }));
         }
 
         private static float[] Anchor(string file, string text)
@@ -112,7 +88,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void SignatureDialogWithoutTheNumberSaysSoAndSignsNothing()
+        public void SignatureDialogWithoutTheNumberOrTheSignersNameSaysSoAndSignsNothing()
         {
             using (var dialog = new SignatureDialog(MakeOfficialLetter(), "", IssuedDate, true, false, false, false, true))
             {
@@ -121,6 +97,18 @@ namespace Security.Tests
                 Call(dialog, "btSign_Click", null, EventArgs.Empty);
                 Assert.Equal(StringTable.ReadString(19569), Field<ToolStripStatusLabel>(dialog, "toolStripStatusLabel1").Text);
                 Assert.Null(dialog.TempOutputPath);
+            }
+
+            using (var dialog = new SignatureDialog(PdfTextFinderTests.MakeLetter(), "12/QĐ-UBND", IssuedDate, false, false, false, false, true))
+            {
+                Assert.NotEqual(IntPtr.Zero, dialog.Handle);
+                Call(dialog, "SignatureDialog_Shown", null, EventArgs.Empty);
+                SigningTests.Choose(dialog, "cbCerts", _signer);
+                Call(dialog, "btSign_Click", null, EventArgs.Empty);
+                SigningTests.Pump(dialog);
+                Assert.EndsWith(StringTable.ReadString(21396), Field<ToolStripStatusLabel>(dialog, "toolStripStatusLabel1").Text);
+                Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+                Assert.Empty(dialog.TempOutputPath);
             }
         }
 

@@ -10,6 +10,21 @@ namespace Security.Tests
         /// <summary>A two-page letter in the times font; each string of a line is its own text-show operation.</summary>
         internal static string MakeLetter()
         {
+            return MakePdf(12,
+                (60, 800, new[] { "ỦY BAN NHÂN DÂN TỈNH HÀ NAM" }),
+                (300, 800, new[] { "CỘNG HÒA XÃ HỘI CHỦ NGHĨA VIỆT NAM" }),
+                (60, 760, new[] { "Số:", " 12/QĐ-UBND" }),
+                (300, 760, new[] { "Hà Nam, ", "ng", "ày 05 tháng 3 năm 2026" }),
+                (60, 700, new[] { "QUYẾT ĐỊNH về việc giao chỉ tiêu" }),
+                (0, 0, null),
+                (60, 800, new[] { "Nơi nhận:" }),
+                (60, 760, new[] { "Số:     34/QĐ-UBND" }),
+                (350, 300, new[] { "Nguyễn Văn An" }));
+        }
+
+        /// <summary>An A4 file of these lines in the times font, a line without strings starting a new page.</summary>
+        internal static string MakePdf(float fontSize, params (float x, float y, string[] pieces)[] lines)
+        {
             string path = Path.GetTempFileName();
             using (var stream = new FileStream(path, FileMode.Create))
             {
@@ -18,10 +33,16 @@ namespace Security.Tests
                 document.Open();
                 BaseFont font = BaseFont.CreateFont("times.ttf", BaseFont.IDENTITY_H, true, true, Resources2.times, null);
                 PdfContentByte canvas = writer.DirectContent;
-                void Line(float x, float y, params string[] pieces)
+                foreach ((float x, float y, string[] pieces) in lines)
                 {
+                    if (pieces == null)
+                    {
+                        document.NewPage();
+                        continue;
+                    }
+
                     canvas.BeginText();
-                    canvas.SetFontAndSize(font, 12);
+                    canvas.SetFontAndSize(font, fontSize);
                     canvas.SetTextMatrix(x, y);
                     foreach (string piece in pieces)
                     {
@@ -31,15 +52,6 @@ namespace Security.Tests
                     canvas.EndText();
                 }
 
-                Line(60, 800, "ỦY BAN NHÂN DÂN TỈNH HÀ NAM");
-                Line(300, 800, "CỘNG HÒA XÃ HỘI CHỦ NGHĨA VIỆT NAM");
-                Line(60, 760, "Số:", " 12/QĐ-UBND");
-                Line(300, 760, "Hà Nam, ", "ng", "ày 05 tháng 3 năm 2026");
-                Line(60, 700, "QUYẾT ĐỊNH về việc giao chỉ tiêu");
-                document.NewPage();
-                Line(60, 800, "Nơi nhận:");
-                Line(60, 760, "Số:     34/QĐ-UBND");
-                Line(350, 300, "Nguyễn Văn An");
                 document.Close();
             }
 
