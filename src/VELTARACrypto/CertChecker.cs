@@ -261,7 +261,8 @@ namespace VELTARACrypto
             }
         }
 
-        private static List<X509Certificate> StoreCertificates(StoreName name)
+        /// <summary>The certificates of the store of that name, the user's and the machine's.</summary>
+        internal static List<X509Certificate> StoreCertificates(StoreName name)
         {
             var result = new List<X509Certificate>();
             foreach (StoreLocation location in new[] { StoreLocation.CurrentUser, StoreLocation.LocalMachine })

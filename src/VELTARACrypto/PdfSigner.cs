@@ -203,28 +203,9 @@ namespace VELTARACrypto
         /// <summary>The signer's certificate and its issuers found in the user's and the machine's stores.</summary>
         private List<BcCertificate> CertificateChain()
         {
-            var parser = new X509CertificateParser();
-            var chain = new List<BcCertificate> { parser.ReadCertificate(_cert.RawData) };
-            var known = new List<BcCertificate>();
-            foreach (StoreName name in new[] { StoreName.CertificateAuthority, StoreName.Root })
-            {
-                foreach (StoreLocation location in new[] { StoreLocation.CurrentUser, StoreLocation.LocalMachine })
-                {
-                    var store = new X509Store(name, location);
-                    try
-                    {
-                        store.Open(OpenFlags.ReadOnly);
-                        known.AddRange(store.Certificates.Cast<X509Certificate2>().Select(c => parser.ReadCertificate(c.RawData)));
-                    }
-                    catch (Exception)
-                    {
-                    }
-                    finally
-                    {
-                        store.Close();
-                    }
-                }
-            }
+            var chain = new List<BcCertificate> { new X509CertificateParser().ReadCertificate(_cert.RawData) };
+            List<BcCertificate> known = CertChecker.StoreCertificates(StoreName.CertificateAuthority)
+                .Concat(CertChecker.StoreCertificates(StoreName.Root)).ToList();
 
             for (BcCertificate last = chain[0]; !last.IssuerDN.Equivalent(last.SubjectDN) && chain.Count < 10;)
             {
