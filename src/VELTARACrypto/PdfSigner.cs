@@ -104,6 +104,19 @@ namespace VELTARACrypto
             }
         }
 
+        public int GetNumberOfPages()
+        {
+            var reader = new PdfReader(_input);
+            try
+            {
+                return reader.NumberOfPages;
+            }
+            finally
+            {
+                reader.Close();
+            }
+        }
+
         /// <summary>The signer's text of a signature: signer, e-mail, organisation and signing time, each with its label or not.</summary>
         public static string GetDefaultDescription(X509Certificate2 cert, bool showLabel, bool showEmail, bool showOrg, bool showDate)
         {

@@ -102,6 +102,37 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TheSignButtonSignsInsideThePageInTheProfilesCornerOfItsPage()
+        {
+            foreach (var (page, corner, place) in new[] { (1, 0, new[] { 1f, 385, 15, 585, 95 }), (0, 3, new[] { 2f, 10, 747, 210, 827 }) })
+            {
+                var config = new CryptoConfig();
+                config.PdfSignerProfiles[1].Page = page;
+                config.PdfSignerProfiles[1].DefaultPosition = corner;
+                config.SaveProfiles();
+                using (var form = new FormSignApproved(PdfTextFinderTests.MakeLetter()))
+                {
+                    Call(form, "FormSignApproved_Shown", null, EventArgs.Empty);
+                    ViewerTests.WhenShown<PdfSignForm>(dialog =>
+                    {
+                        var certificates = Field<ComboBox>(dialog, "comboCertificates");
+                        object mine = certificates.Items.Cast<VELTARACrypto.CertInfo>().FirstOrDefault(c => c.X509.Thumbprint == _signer.Thumbprint);
+                        if (mine == null || !certificates.Enabled || certificates.SelectedItem != mine)
+                        {
+                            certificates.SelectedItem = mine ?? certificates.SelectedItem;
+                            return false;
+                        }
+
+                        Call(dialog, "ButtonSign_Click", null, EventArgs.Empty);
+                        return true;
+                    });
+                    Call(form, "_btnSign_Click", null, EventArgs.Empty);
+                    Assert.Equal(place, Signature(Field<System.Collections.Generic.List<string>>(form, "_documents").Last()).place);
+                }
+            }
+        }
+
+        [Fact]
         public void WithoutThePersonalProfileSignatureFormSaysSoAndSignsNothing()
         {
             File.Delete(CryptoConfig.SIGNATURE_PROFILE_PATH);

@@ -617,6 +617,14 @@ namespace PdfSigning
                 }
                 int w = _posX - _profile.SignatureWidth / 2;
                 int h = _posY - _profile.SignatureHeight / 2;
+                if (_posX == 0 && _posY == 0)
+                {
+                    // Given no point: the profile's page (0 the last) and corner (0 bottom right, 1 bottom left, 2 top right, 3 top left), inside the page.
+                    _pageNumber = _profile.Page == 0 ? pdfSigner.GetNumberOfPages() : _profile.Page;
+                    iText.Kernel.Geom.Rectangle pageSize = pdfSigner.GetPageSize(_pageNumber);
+                    w = _profile.DefaultPosition % 2 == 0 ? (int)pageSize.GetWidth() - _profile.SignatureWidth - 10 : 10;
+                    h = _profile.DefaultPosition < 2 ? 15 : (int)pageSize.GetHeight() - _profile.SignatureHeight - 15;
+                }
                 pdfSigner.Sign(_pageNumber, w, h, _profile.SignatureWidth, _profile.SignatureHeight, tsaClient, null);
             }
             catch (Exception innerException)
