@@ -110,6 +110,25 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TheCommentViewerOffersAddingOnlyInADraggedRectangleTheApprovalViewerAlsoAtAPoint()
+        {
+            var point = new Point(100, 100);
+            using (var comment = new FormComment(PdfTextFinderTests.MakeLetter()))
+            using (var approved = new FormSignApproved(PdfTextFinderTests.MakeLetter()))
+            {
+                Call(comment, "InternalOpenFile");
+                var viewer = Field<PdfViewer4Cmnt>(comment, "_pdfViewer");
+                Assert.Null(viewer.AddMenu(point));
+                Call(viewer, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 60, 60, 0));
+                Call(viewer, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 160, 120, 0));
+                Assert.Equal("Ký số tại đây", viewer.AddMenu(point).Items.Cast<ToolStripItem>().Single().Text);
+
+                Call(approved, "FormSignApproved_Shown", null, EventArgs.Empty);
+                Assert.Equal(2, Field<PdfViewer>(approved, "pdfViewer").AddMenu(point).Items.Count);
+            }
+        }
+
+        [Fact]
         public void APointOnScreenMapsToThePagesUserSpaceAtEveryZoom()
         {
             using (var viewer = new PdfViewer { Size = new Size(300, 300) })

@@ -253,10 +253,16 @@ namespace VELTARA.PdfViewer
             }
         }
 
+        /// <summary>Whether a right-click on a point, without a dragged rectangle, offers adding there.</summary>
+        protected virtual bool AddsAtPoint
+        {
+            get { return true; }
+        }
+
         /// <summary>The menu of what may be added at the point, or in the rectangle the user dragged.</summary>
         internal ContextMenuStrip AddMenu(Point point)
         {
-            if (!ClientToPdf(_selection.IsEmpty ? point : _selection.Location, out int page, out PointF corner))
+            if (_selection.IsEmpty && !AddsAtPoint || !ClientToPdf(_selection.IsEmpty ? point : _selection.Location, out int page, out PointF corner))
             {
                 return null;
             }
@@ -590,6 +596,11 @@ namespace VELTARA.PdfViewer
     /// <summary>The viewer of the comment window.</summary>
     public class PdfViewer4Cmnt : PdfViewer
     {
+        /// <summary>A comment is written in the rectangle the user dragged, so a point alone offers nothing.</summary>
+        protected override bool AddsAtPoint
+        {
+            get { return false; }
+        }
     }
 
     /// <summary>The viewer of the issuing window, where the issue date and the document number may be added too.</summary>
