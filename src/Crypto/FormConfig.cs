@@ -275,6 +275,7 @@ namespace ObsaNor.Crypto
             cboDefaultPosition.SelectedIndex = 0;
             txtFontSize.Text = StringTable.ReadString(5673);
             txtSignerName.Text = "";
+            txtAdditionalInfo.Text = "";
         }
 
         private void refreshText(int timePattern = 0)

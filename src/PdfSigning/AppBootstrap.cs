@@ -45,14 +45,14 @@ namespace PdfSigning
             DateTime now = DateTime.Now;
             using (var root = new XRegistry(MAIN_REGISTRY_ROOT))
             {
-                var firstUse = root.Read("FirstUse") as string;
+                object firstUse = root.Read("FirstUse");
                 if (firstUse == null)
                 {
                     firstUse = now.ToString("o", CultureInfo.InvariantCulture);
                     root.Write("FirstUse", firstUse);
                 }
 
-                if (DateTime.TryParseExact(firstUse, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime start)
+                if (DateTime.TryParseExact(firstUse as string, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime start)
                     && start <= now && (now - start).TotalDays <= EVALUATION_DAYS)
                 {
                     return;

@@ -113,19 +113,7 @@ namespace Security.Tests
                 using (var form = new FormSignApproved(PdfTextFinderTests.MakeLetter()))
                 {
                     Call(form, "FormSignApproved_Shown", null, EventArgs.Empty);
-                    ViewerTests.WhenShown<PdfSignForm>(dialog =>
-                    {
-                        var certificates = Field<ComboBox>(dialog, "comboCertificates");
-                        object mine = certificates.Items.Cast<VELTARACrypto.CertInfo>().FirstOrDefault(c => c.X509.Thumbprint == _signer.Thumbprint);
-                        if (mine == null || !certificates.Enabled || certificates.SelectedItem != mine)
-                        {
-                            certificates.SelectedItem = mine ?? certificates.SelectedItem;
-                            return false;
-                        }
-
-                        Call(dialog, "ButtonSign_Click", null, EventArgs.Empty);
-                        return true;
-                    });
+                    ViewerTests.SignWhenShown<PdfSignForm>("comboCertificates", "ButtonSign_Click", _signer);
                     Call(form, "_btnSign_Click", null, EventArgs.Empty);
                     Assert.Equal(place, Signature(Field<System.Collections.Generic.List<string>>(form, "_documents").Last()).place);
                 }

@@ -88,6 +88,21 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void FormSignIssuedSignsAndItsResultCarriesTheNumberAndTheIssueDate()
+        {
+            using (var form = new FormSignIssued(MakeOfficialLetter(), "12/QĐ-UBND"))
+            {
+                Call(form, "FormSignIssued_Shown", null, EventArgs.Empty);
+                Field<DateTimePicker>(form, "dtp_issued_date_signer").Value = new DateTime(2026, 3, 5, 4, 5, 48);
+                ViewerTests.SignWhenShown<SignatureDialog>("cbCerts", "btSign_Click", _signer);
+                Call(form, "OpenButton_Click", null, EventArgs.Empty);
+                Assert.True(form.SignResult.Status == 0, form.SignResult.Message);
+                Assert.Equal("12/QĐ-UBND", form.SignResult.DocumentNumber);
+                Assert.Equal("2026-03-05 04:05:48", form.SignResult.DocumentDate);
+            }
+        }
+
+        [Fact]
         public void SignatureDialogWithoutTheNumberOrTheSignersNameSaysSoAndSignsNothing()
         {
             using (var dialog = new SignatureDialog(MakeOfficialLetter(), "", IssuedDate, true, false, false, false, true))

@@ -57,6 +57,30 @@ namespace Security.Tests
             timer.Start();
         }
 
+        /// <summary>Once the dialog of that type opens, chooses the signer's certificate, fills what else it needs and clicks its sign button.</summary>
+        internal static void SignWhenShown<T>(string certificates, string signButton, System.Security.Cryptography.X509Certificates.X509Certificate2 signer, Action<T> fill = null) where T : Form
+        {
+            WhenShown<T>(dialog =>
+            {
+                var box = Field<ComboBox>(dialog, certificates);
+                object mine = box.Items.Cast<VELTARACrypto.CertInfo>().FirstOrDefault(c => c.X509.Thumbprint == signer.Thumbprint);
+                if (mine == null || !box.Enabled)
+                {
+                    return false;
+                }
+
+                if (box.SelectedItem != mine)
+                {
+                    box.SelectedItem = mine;
+                    return false;
+                }
+
+                fill?.Invoke(dialog);
+                Call(dialog, signButton, null, EventArgs.Empty);
+                return true;
+            });
+        }
+
         [Fact]
         public void ACommentDrawnInFormCommentIsSignedInThatRectangleAndCanBeRemoved()
         {
@@ -67,25 +91,7 @@ namespace Security.Tests
                 Call(form, "InternalOpenFile");
                 var viewer = Field<PdfViewer4Cmnt>(form, "_pdfViewer");
                 var commentAdded = (AddSignatureEventHandler)typeof(PdfViewer).GetField("SignatureAdded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
-                WhenShown<CertificateSignForm>(dialog =>
-                {
-                    var certificates = Field<ComboBox>(dialog, "cbCertificate");
-                    object mine = certificates.Items.Cast<VELTARACrypto.CertInfo>().FirstOrDefault(c => c.X509.Thumbprint == signer.Thumbprint);
-                    if (mine == null || !certificates.Enabled)
-                    {
-                        return false;
-                    }
-
-                    if (certificates.SelectedItem != mine)
-                    {
-                        certificates.SelectedItem = mine;
-                        return false;
-                    }
-
-                    Field<TextBox>(dialog, "txtDescription").Text = "Đồng ý ban hành";
-                    Call(dialog, "btnCheckMany_Click", null, EventArgs.Empty);
-                    return true;
-                });
+                SignWhenShown<CertificateSignForm>("cbCertificate", "btnCheckMany_Click", signer, dialog => Field<TextBox>(dialog, "txtDescription").Text = "Đồng ý ban hành");
                 commentAdded(viewer, new AddSignatureEventArgs(1, 120, 300, 200, 40, 0));
 
                 List<string> files = Field<List<string>>(form, "_currentFiles");
@@ -200,9 +206,10 @@ namespace Security.Tests
             object firstUse = FirstUse() ?? DateTime.Now.ToString("o", CultureInfo.InvariantCulture);
             try
             {
-                foreach (DateTime start in new[] { DateTime.Now.AddDays(-31), DateTime.Now.AddDays(5) })
+                // Past the period, in the future, and there but not the stored date: each ends the program at once.
+                foreach (object start in new object[] { DateTime.Now.AddDays(-31).ToString("o", CultureInfo.InvariantCulture), DateTime.Now.AddDays(5).ToString("o", CultureInfo.InvariantCulture), 20260305 })
                 {
-                    FirstUse(start.ToString("o", CultureInfo.InvariantCulture));
+                    FirstUse(start);
                     var run = new ProcessStartInfo("mono", "\"" + exe + "\" FormComment \"" + PdfTextFinderTests.MakeLetter() + "\"")
                     {
                         RedirectStandardOutput = true,

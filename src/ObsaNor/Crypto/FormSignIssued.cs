@@ -400,7 +400,7 @@ namespace ObsaNor.Crypto
                     SaveFileDialog saveDlg = new SaveFileDialog();
                     saveDlg.Filter = "PDF files (*.pdf)|*.pdf";
                     saveDlg.InitialDirectory = Path.GetDirectoryName(pdfFilePath);
-                    saveDlg.FileName = String.Format("{0}_Signed", Path.GetFileNameWithoutExtension(pdfFilePath));
+                    saveDlg.FileName = String.Format("{0}_Signed.pdf", Path.GetFileNameWithoutExtension(pdfFilePath));
                     if (saveDlg.ShowDialog() == DialogResult.OK)
                     {
                         string server = saveDlg.FileName;

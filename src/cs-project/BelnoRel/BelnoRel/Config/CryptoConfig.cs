@@ -29,7 +29,7 @@ namespace VELTARA.Config
         private const string APP_SERVICE_ROOT = "SOFTWARE\\VELTARA\\AppService";
         private const string STANDARD_ROOT = "SOFTWARE\\VELTARA\\Standard";
 
-        public static readonly string DATE_TIME_FORMAT = @"yyyy-MM-dd%HH:mm:ss";
+        public static readonly string DATE_TIME_FORMAT = @"yyyy-MM-dd HH:mm:ss";
         public static readonly string WORKING_PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"VELTARA\");
         public static readonly string SIGNATURE_PROFILE_PATH = Path.Combine(WORKING_PATH, @"signature_profile.json");
 
