@@ -489,6 +489,7 @@ namespace PdfSigning
         {
             ObsaNor.Crypto.FormConfig formConfig = new ObsaNor.Crypto.FormConfig();
             DialogResult result = formConfig.ShowDialog();
+            formConfig.Dispose();
             cryptoConfig = new CryptoConfig();
 
         }

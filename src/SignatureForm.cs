@@ -433,6 +433,7 @@ namespace PdfSigning
 					}
 					catch
 					{
+						this.signatureImagePictureBox.Image = Resources2.quoc_huy_vietnam;
 						return;
 					}
 				}
@@ -739,7 +740,9 @@ namespace PdfSigning
 
 		private void ConfigButton_Click(object sender, EventArgs e)
 		{
-			new FormConfig().ShowDialog(this);
+			FormConfig formConfig = new FormConfig();
+			formConfig.ShowDialog(this);
+			formConfig.Dispose();
 			this.cryptoConfig = new CryptoConfig();
 			this.LoadProfiles();
 		}

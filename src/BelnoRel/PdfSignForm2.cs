@@ -451,7 +451,7 @@ namespace PdfSigning
                 {
                     tsaClient = new TSAClientBouncyCastle(cryptoConfig.TsaAddress, null, null, 4096, StringTable.ReadString(12967));
                 }
-                if (cryptoConfig.UsedCAdES)
+                if (cryptoConfig.UsedCAdES || !cmsRadioButton.Checked)
                 {
                     pdfSigner.Standard = iText.Signatures.PdfSigner.CryptoStandard.CADES;
                 }
@@ -479,6 +479,8 @@ namespace PdfSigning
                 }
                 catch (Exception ex)
                 {
+                    fileVersions.Remove(tempFileName);
+                    signButton.Enabled = true;
                     DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     signResult = new FileSignResult
                     {
@@ -491,6 +493,8 @@ namespace PdfSigning
             }
             catch (Exception ex)
             {
+                fileVersions.Remove(tempFileName);
+                signButton.Enabled = true;
                 signResult = new FileSignResult
                 {
                     FileName = inputFilePath,
@@ -555,6 +559,7 @@ namespace PdfSigning
         {
             FormConfig formConfig = new FormConfig();
             DialogResult dialogResult = formConfig.ShowDialog();
+            formConfig.Dispose();
             cryptoConfig = new CryptoConfig();
         }
 

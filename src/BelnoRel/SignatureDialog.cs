@@ -445,6 +445,7 @@ namespace PdfSigning
 					}
 					catch
 					{
+						pvH_layout.Image = Resources2.quoc_huy_vietnam;
 					}
 				}
 				else
@@ -822,7 +823,7 @@ namespace PdfSigning
 					}
 				}
 				signPage = pdfsearchOutput0.Page;
-				X = (int) (location.X - signProfile.SignatureHeight/2) - 20;
+				X = (int) (location.X - signProfile.SignatureWidth/2) - 20;
 				Y = (int) (location.Y + 2f*location.Height) + 10;
 				isPostition = true;
 				break;
@@ -954,8 +955,9 @@ namespace PdfSigning
 					{
 						pdfSigner.Standard = iText.Signatures.PdfSigner.CryptoStandard.CMS;
 					}
-					var width = (int) PdfTextFinder.GetTextWidth((float) signProfile32.FontSize, value);
-					var height = (int) PdfTextFinder.GetLineHeight((float) signProfile32.FontSize, value);
+					var fontSize = signProfile32.FontSize == 0 ? 13 : signProfile32.FontSize;
+					var width = (int) PdfTextFinder.GetTextWidth((float) fontSize, value);
+					var height = (int) PdfTextFinder.GetLineHeight((float) fontSize, value);
 					var offset = signProfile32.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / signProfile32.FontSize);
 					pdfSigner.Sign(match.Page, (int) (location.X + location.Width + 2f), (int) location.Y - offset - 1,
 						width + 10, height + 6, ITSA, null);
@@ -1076,6 +1078,7 @@ namespace PdfSigning
 		{
 			var formConfig = new FormConfig();
 			formConfig.ShowDialog(this);
+			formConfig.Dispose();
 
 			_config = new CryptoConfig();
 			_LoadPDFTypeSignature();

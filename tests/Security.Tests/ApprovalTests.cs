@@ -121,6 +121,28 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void AStoredImageThatCantBeDecodedShowsThePlaceholderInEachSigningWindowsPreview()
+        {
+            string letter = PdfTextFinderTests.MakeLetter();
+            var profile = new SignatureProfile { Mode = 1, Image = "AAAA" };
+            foreach ((Form form, string preview, string picture) in new (Form, string, string)[]
+            {
+                (new SignatureForm(letter), "ShowSignaturePreview", "signatureImagePictureBox"),
+                (new PdfSignForm(letter), "UpdatePreview", "pictureSignatureImage"),
+                (new SignatureDialog(letter, "12/QĐ-UBND", DateTime.Today, true, true, true, true, true), "DisplayOnLayout", "pvH_layout"),
+                (new SignDialog(letter, DateTime.Today), "SetFrmSize", "pctBox"),
+                (new CertificateSigningForm(letter, "12/QĐ-UBND"), "UpdatePreview", "signatureImagePictureBox")
+            })
+            {
+                using (form)
+                {
+                    Call(form, preview, new VELTARACrypto.CertInfo(_signer), profile);
+                    Assert.Equal(Resources2.quoc_huy_vietnam.Size, Field<PictureBox>(form, picture).Image.Size);
+                }
+            }
+        }
+
+        [Fact]
         public void WithoutThePersonalProfileSignatureFormSaysSoAndSignsNothing()
         {
             File.Delete(CryptoConfig.SIGNATURE_PROFILE_PATH);

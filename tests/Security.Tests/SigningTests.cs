@@ -82,7 +82,8 @@ namespace Security.Tests
         [Fact]
         public void PdfSignForm2SignsInTheTopRightOfPageOneAndKeepsEarlierSignaturesValid()
         {
-            Settings(false, false, null, false);
+            // The first signing fails (the time-stamp service can't be reached); once the setting is off it is signed again.
+            Settings(false, false, "http://127.0.0.1:1/tsa", false);
             var signer = _pki.AddSigner("CN=Nguyễn Văn An, O=Công ty Thử nghiệm, C=VN", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddYears(1));
             string input = PdfTextFinderTests.MakeLetter();
             string once = Path.GetTempFileName(), twice = Path.GetTempFileName();
@@ -94,6 +95,20 @@ namespace Security.Tests
                     Choose(form, "certComboBox", signer);
                     Assert.True(Field<Button>(form, "signButton").Enabled);
                     Field<TextBox>(form, "outputPathTextBox").Text = to;
+                    if (from == input)
+                    {
+                        Call(form, "SignButton_Click", null, EventArgs.Empty);
+                        Assert.Equal(14, form.SignResult.Status);
+                        Assert.True(Field<Button>(form, "signButton").Enabled);
+                        Settings(false, false, null, false);
+                        ViewerTests.WhenShown<ObsaNor.Crypto.FormConfig>(config => { config.Close(); return true; });
+                        Call(form, "ConfigButton_Click", null, EventArgs.Empty);
+                    }
+                    else
+                    {
+                        Field<RadioButton>(form, "padesBRadioButton").Checked = true;
+                    }
+
                     Call(form, "SignButton_Click", null, EventArgs.Empty);
                     Assert.True(form.SignResult.Status == 0, form.SignResult.Message);
                     Assert.Equal(to, form.SignResult.FileServer);
@@ -103,6 +118,7 @@ namespace Security.Tests
             string report = Pdfsig(twice);
             Assert.True(report.Split(new[] { "Signature is Valid." }, StringSplitOptions.None).Length == 3, report);
             Assert.Contains("adbe.pkcs7.detached", report);
+            Assert.Contains("ETSI.CAdES.detached", report);
             var reader = new PdfReader(twice);
             var fields = reader.AcroFields;
             foreach (string name in fields.GetSignatureNames())

@@ -488,6 +488,7 @@ namespace PdfSigning
                     }
                     catch
                     {
+                        signatureImagePictureBox.Image = Resources2.quoc_huy_vietnam;
                     }
                 }
                 else
@@ -682,8 +683,8 @@ namespace PdfSigning
 
                 int x = ( positionX-16);
                 int y = ( positionY - 8);
-                int lx = (int)PdfTextFinder.GetTextWidth(14, signatureText);
-                int ly = (int)PdfTextFinder.GetLineHeight(14, signatureText);
+                int lx = (int)PdfTextFinder.GetTextWidth(Math.Max(14, signatureProfile.FontSize), signatureText);
+                int ly = (int)PdfTextFinder.GetLineHeight(Math.Max(14, signatureProfile.FontSize), signatureText);
                 iText.Signatures.TSAClientBouncyCastle tsaclient = null;
                 if (cryptoConfig.UsedTsa)
                 {
@@ -797,6 +798,7 @@ namespace PdfSigning
 
             ObsaNor.Crypto.FormConfig configForm = new ObsaNor.Crypto.FormConfig();
             DialogResult dialogResult = configForm.ShowDialog(this);
+            configForm.Dispose();
             cryptoConfig = new VELTARA.Config.CryptoConfig();
             LoadProfiles();
 

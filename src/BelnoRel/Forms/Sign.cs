@@ -420,7 +420,7 @@ namespace PdfSigning
                         pctBox.Image.Dispose();
                         pctBox.Image = CryptoConfig.Base64ToBitmap(si.Image);
                     }
-                    catch { }
+                    catch { pctBox.Image = Resources2.quoc_huy_vietnam; }
                 }
                 else
                 {
@@ -611,8 +611,8 @@ namespace PdfSigning
                         4096,
                         StringTable.ReadString(12967));
                 }
-                int width = (int)PdfTextFinder.GetTextWidth(14f, signDes);
-                int height = (int)PdfTextFinder.GetLineHeight(14f, signDes);
+                int width = (int)PdfTextFinder.GetTextWidth(Math.Max(14f, sp.FontSize), signDes);
+                int height = (int)PdfTextFinder.GetLineHeight(Math.Max(14f, sp.FontSize), signDes);
                 signer.Sign(sigPage,
                     x,
                     y,
@@ -711,6 +711,7 @@ namespace PdfSigning
         {
             FormConfig frmConfig = new FormConfig();
             frmConfig.ShowDialog(this);
+            frmConfig.Dispose();
             cfg = new CryptoConfig();
             LoadModeInfos();
         }

@@ -417,6 +417,7 @@ namespace PdfSigning
                     }
                     catch
                     {
+                        pictureSignatureImage.Image = Resources2.quoc_huy_vietnam;
                     }
                 }
                 else
@@ -711,6 +712,7 @@ namespace PdfSigning
         {
             ObsaNor.Crypto.FormConfig formConfig = new ObsaNor.Crypto.FormConfig();
             DialogResult dialogResult = formConfig.ShowDialog(this);
+            formConfig.Dispose();
             _config = new VELTARA.Config.CryptoConfig();
             LoadProfiles();
         }
