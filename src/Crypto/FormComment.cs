@@ -138,6 +138,7 @@ namespace ObsaNor.Crypto
                     Status = 501
                 };
             }
+            f.Dispose();
         }
 
 
@@ -159,7 +160,7 @@ namespace ObsaNor.Crypto
         {
             try
             {
-                if (_result == null)
+                if (_result == null || _result.Status == 0 && string.IsNullOrEmpty(_result.FileServer))
                     _result = new Services.FileSignResult
                     {
                         FileName = _fileName,
@@ -227,9 +228,12 @@ namespace ObsaNor.Crypto
                         };
 
 
+                        btnSave.Enabled = true;
                         return;
                     }
                 }
+                btnSave.Enabled = true;
+                dialog.Dispose();
             }
 
         }

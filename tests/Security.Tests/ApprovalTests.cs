@@ -116,6 +116,11 @@ namespace Security.Tests
                     ViewerTests.SignWhenShown<PdfSignForm>("comboCertificates", "ButtonSign_Click", _signer);
                     Call(form, "_btnSign_Click", null, EventArgs.Empty);
                     Assert.Equal(place, Signature(Field<System.Collections.Generic.List<string>>(form, "_documents").Last()).place);
+
+                    // Restored to the original and closed, the window says nothing was signed.
+                    Call(form, "_btnRestore_Click", null, EventArgs.Empty);
+                    Call(form, "FormSignApproved_FormClosing", null, null);
+                    Assert.Equal(14, form.SignResult.Status);
                 }
             }
         }

@@ -103,6 +103,19 @@ namespace Security.Tests
                 Assert.True(form.SignResult.Status == 0, form.SignResult.Message);
                 Assert.Equal("12/QĐ-UBND", form.SignResult.DocumentNumber);
                 Assert.Equal("2026-03-05 04:05:48", form.SignResult.DocumentDate);
+
+                // "HOÀN THÀNH" with its save dialog cancelled can be clicked again; closed unsaved, nothing was saved.
+                ViewerTests.CancelWhenShown();
+                Call(form, "OpenButton_Click", null, EventArgs.Empty);
+                Assert.True(Field<Button>(form, "btnSign").Enabled);
+                Call(form, "FormSigner_FormClosing", null, null);
+                Assert.Equal(14, form.SignResult.Status);
+            }
+
+            // An issue date that is not a date is taken as today's, as no date is.
+            using (var form = new FormSignIssued(MakeOfficialLetter(), "12/QĐ-UBND", "ngày mai"))
+            {
+                Assert.Equal(DateTime.Today, Field<DateTimePicker>(form, "dtp_issued_date_signer").Value.Date);
             }
         }
 

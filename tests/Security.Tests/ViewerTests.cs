@@ -57,6 +57,12 @@ namespace Security.Tests
             timer.Start();
         }
 
+        /// <summary>Closes the next window that shows, as a user cancelling a file dialog would.</summary>
+        internal static void CancelWhenShown()
+        {
+            WhenShown<Form>(dialog => { dialog.Close(); return true; });
+        }
+
         /// <summary>Once the dialog of that type opens, chooses the signer's certificate, fills what else it needs and clicks its sign button.</summary>
         internal static void SignWhenShown<T>(string certificates, string signButton, System.Security.Cryptography.X509Certificates.X509Certificate2 signer, Action<T> fill = null) where T : Form
         {
@@ -103,9 +109,15 @@ namespace Security.Tests
                 Assert.Equal(new[] { 1f, 120, 300, 320, 340 }, position);
                 Assert.Contains("Signature is Valid.", SigningTests.Pdfsig(files[1]));
 
+                // The save dialog cancelled leaves saving open; the window closed unsaved says nothing was saved.
+                CancelWhenShown();
+                Call(form, "btnSave_Click", null, EventArgs.Empty);
+                Assert.True(Field<Button>(form, "btnSave").Enabled);
                 Call(form, "btnRemoveComments_Click", null, EventArgs.Empty);
                 Assert.Single(files);
                 Assert.False(Field<Button>(form, "btnSave").Enabled);
+                Call(form, "FormComment_FormClosing", null, null);
+                Assert.Equal(14, form.SignResult.Status);
             }
 
             using (var form = new FormComment(PdfTextFinderTests.MakeLetter()))

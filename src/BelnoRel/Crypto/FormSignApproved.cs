@@ -118,6 +118,7 @@ namespace ObsaNor.Crypto
                     Status = StatusUserDeclined
                 };
             }
+            form.Dispose();
         }
 
         private void OpenPdfFileToView()
@@ -194,6 +195,7 @@ namespace ObsaNor.Crypto
                     Status = StatusUserDeclined
                 };
             }
+            form.Dispose();
         }
 
         private void FormSignApproved_Shown(object sender, EventArgs e)
@@ -216,7 +218,7 @@ namespace ObsaNor.Crypto
         {
             try
             {
-                if (_signResult == null)
+                if (_signResult == null || _signResult.Status == StatusSuccess && string.IsNullOrEmpty(_signResult.FileServer))
                 {
                     _signResult = new FileSignResult
                     {
@@ -275,6 +277,7 @@ namespace ObsaNor.Crypto
                     };
                 }
 
+                form.Dispose();
                 _btnSign.Enabled = true;
                 return;
             }
@@ -316,6 +319,7 @@ namespace ObsaNor.Crypto
                     };
                 }
             }
+            saveFileDialog1.Dispose();
             _btnSign.Enabled = true;
         }
 

@@ -114,7 +114,8 @@ namespace ObsaNor.Crypto
                 }
                 else
                 {
-                    dtp_issued_date_signer.Value = date;
+                    m_DATETIME = DateTime.Now.ToString(CryptoConfig.DATE_TIME_FORMAT);
+                    dtp_issued_date_signer.Value = DateTime.Now;
                 }
                 
             }
@@ -231,6 +232,7 @@ namespace ObsaNor.Crypto
                 // Nếu lỗi ký thì lưu thông báo lỗi
                 m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = addStampForm.StatusMessage, Status = 501, DocumentNumber = m_NUMBER, DocumentDate = m_DATETIME };
             }
+            addStampForm.Dispose();
         }
         
         private void btnAddNumber_Click(int pageIndex, int llx, int lly, int rotation)
@@ -250,6 +252,7 @@ namespace ObsaNor.Crypto
                 // Nếu lỗi ký thì lưu thông báo lỗi
                 m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = addStampForm.StatusMessage, Status = 501, DocumentNumber = m_NUMBER, DocumentDate = m_DATETIME };
             }
+            addStampForm.Dispose();
         }
         private void btnAddDate_Click(int pageIndex, int llx, int lly, int rotation)
         {
@@ -268,6 +271,7 @@ namespace ObsaNor.Crypto
                 // Nếu lỗi ký thì lưu thông báo lỗi
                 m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = addStampForm.StatusMessage, Status = 501, DocumentNumber = m_NUMBER, DocumentDate = m_DATETIME };
             }
+            addStampForm.Dispose();
         }
 
         private void FormSignIssued_Shown(object sender, EventArgs e)
@@ -291,7 +295,7 @@ namespace ObsaNor.Crypto
 
         /// <summary>
         /// Event khi đóng Form:
-        /// - Ghi nhận kết quả hủy bỏ nếu chưa có kết quả
+        /// - Ghi nhận kết quả hủy bỏ nếu chưa có kết quả hoặc đã ký mà chưa lưu
         /// - Xóa các tập tin tạm phát sinh khi ký
         /// </summary>
         /// <param name="sender"></param>
@@ -302,7 +306,7 @@ namespace ObsaNor.Crypto
             {
                 #region Check kết quả
 
-                if (m_signResult == null)
+                if (m_signResult == null || m_signResult.Status == 0 && string.IsNullOrEmpty(m_signResult.FileServer))
                 {
                     m_signResult = new FileSignResult()
                     {
@@ -389,6 +393,7 @@ namespace ObsaNor.Crypto
                 {
                     m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = addSignatureForm.LastError, Status = 501, DocumentNumber = m_NUMBER, DocumentDate = m_DATETIME };
                 }
+                addSignatureForm.Dispose();
                 btnSign.Enabled = true; // Enable button ký
             }
             else // Đóng form
@@ -426,6 +431,11 @@ namespace ObsaNor.Crypto
                             btnSign.Enabled = true;
                         }
                     }
+                    else
+                    {
+                        btnSign.Enabled = true;
+                    }
+                    saveDlg.Dispose();
                 }
             }
         }
