@@ -132,21 +132,18 @@ namespace PdfSigning
                         if (indexInLine != -1)
                         {
                             var currentLineString = currentText.Substring(0, indexInLine);
-                            if (string.IsNullOrWhiteSpace(currentLineString))
-                            {
-                                currentLineString = currentText.Substring(indexInLine);
+                            currentLineString = currentText.Substring(indexInLine);
 
-                                var ascent1 = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
-                                    - currentLocation.DescentLine.GetEndPoint().Get(Vector.I2);
-                                float adjust1 = GetTextWidth(ascent1, currentLineString);
-                                matchWidth = GetTextWidth(ascent1, searchText);
+                            var ascent1 = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
+                                - currentLocation.DescentLine.GetEndPoint().Get(Vector.I2);
+                            float adjust1 = GetTextWidth(ascent1, currentLineString);
+                            matchWidth = GetTextWidth(ascent1, searchText);
 
-                                result.Locations.Add(new PdfTextFinder.TextBounds(
-                                    currentLocation.EndPoint.Get(Vector.I1) - adjust1,
-                                    currentLocation.EndPoint.Get(Vector.I2),
-                                    matchWidth,
-                                    matchHeight));
-                            }
+                            result.Locations.Add(new PdfTextFinder.TextBounds(
+                                currentLocation.EndPoint.Get(Vector.I1) - adjust1,
+                                currentLocation.EndPoint.Get(Vector.I2),
+                                matchWidth,
+                                matchHeight));
                             markLine = curLine;
                             previousPos = indexInLine;
                             if (searchAllMatches == false)

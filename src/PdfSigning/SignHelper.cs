@@ -92,8 +92,8 @@ namespace PdfSigning
                         {
                             while (enumerator.MoveNext())
                             {
-                                var entry = enumerator.Current;
-                                stringBuilder.Append(StringTable.ReadString(4545)).Append(entry.ToString()).Append(Environment.NewLine);
+                                var entry = enumerator.Entry;
+                                stringBuilder.Append(StringTable.ReadString(4545)).Append(entry.Key).Append(" = ").Append(entry.Value).Append(Environment.NewLine);
                             }
                         }
                         finally

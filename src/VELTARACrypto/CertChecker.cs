@@ -151,7 +151,7 @@ namespace VELTARACrypto
                 try
                 {
                     crl = new X509CrlParser().ReadCrl(Request(url, null, null));
-                    if (crl == null || !crl.IssuerDN.Equivalent(issuer.SubjectDN))
+                    if (crl == null || !crl.IssuerDN.Equivalent(issuer.SubjectDN) || crl.NextUpdate < DateTime.UtcNow)
                     {
                         continue;
                     }
@@ -176,7 +176,7 @@ namespace VELTARACrypto
             return checkedCrl ? 0 : (int)Status.UnableToCheckRevocation;
         }
 
-        /// <summary>0 good, Revoked, or null when the responder gave no usable answer.</summary>
+        /// <summary>0 good, Revoked, or null when the responder gave no usable answer: one signed by the CA or its OCSP signer, to this request, not out of date.</summary>
         private int? CheckOcsp(string url, X509Certificate issuer)
         {
             try
@@ -197,13 +197,15 @@ namespace VELTARACrypto
 
                 var basic = (BasicOcspResp)response.GetResponseObject();
                 X509Certificate responder = new[] { issuer }.Concat(basic.GetCerts())
-                    .FirstOrDefault(c => basic.Verify(c.GetPublicKey()) && (c.Equals(issuer) || IsSignedBy(c, issuer)));
-                if (responder == null)
+                    .FirstOrDefault(c => basic.Verify(c.GetPublicKey()) && (c.Equals(issuer) || IsSignedBy(c, issuer)
+                        && c.GetExtendedKeyUsage()?.Contains(KeyPurposeID.id_kp_OCSPSigning) == true));
+                Asn1OctetString echoed = basic.GetExtensionValue(OcspObjectIdentifiers.PkixOcspNonce);
+                if (responder == null || echoed != null && !echoed.Equals(new DerOctetString(new DerOctetString(nonce))))
                 {
                     return null;
                 }
 
-                foreach (SingleResp single in basic.Responses.Where(r => r.GetCertID().Equals(id)))
+                foreach (SingleResp single in basic.Responses.Where(r => r.GetCertID().Equals(id) && !(r.NextUpdate < DateTime.UtcNow)))
                 {
                     object status = single.GetCertStatus();
                     if (status == CertificateStatus.Good)

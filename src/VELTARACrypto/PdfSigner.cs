@@ -17,6 +17,7 @@ using Org.BouncyCastle.Asn1.Ess;
 using Org.BouncyCastle.Asn1.Pkcs;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Utilities.Collections;
@@ -267,9 +268,12 @@ namespace VELTARACrypto
                     content.Write(buffer, 0, read);
                 }
 
+                // PKCS#1 v1.5 is signed by the key itself, which may not be exported (a token's, or one kept non-exportable);
+                // RSASSA-PSS, which Mono's RSA does not sign, by BouncyCastle with the key's parameters.
                 var rsa = (RSA)_signer._cert.PrivateKey;
-                var key = DotNetUtilities.GetRsaKeyPair(rsa.ExportParameters(true)).Private;
-                var signatureFactory = new Asn1SignatureFactory(_signer.RSAPSSMode ? "SHA256WITHRSAANDMGF1" : "SHA256WITHRSA", key);
+                ISignatureFactory signatureFactory = _signer.RSAPSSMode
+                    ? new Asn1SignatureFactory("SHA256WITHRSAANDMGF1", DotNetUtilities.GetRsaKeyPair(rsa.ExportParameters(true)).Private)
+                    : (ISignatureFactory)new KeySignatureFactory(rsa);
                 var signedAttributes = new Dictionary<DerObjectIdentifier, object>();
                 if (_signer.Standard == iText.Signatures.PdfSigner.CryptoStandard.CADES)
                 {
@@ -299,6 +303,38 @@ namespace VELTARACrypto
                 }
 
                 return signed.GetEncoded();
+            }
+        }
+
+        /// <summary>SHA-256 with RSA (PKCS#1 v1.5), signed by the .NET key of the certificate.</summary>
+        private class KeySignatureFactory : ISignatureFactory, IStreamCalculator<IBlockResult>
+        {
+            private readonly RSA _key;
+            private readonly MemoryStream _data = new MemoryStream();
+
+            public KeySignatureFactory(RSA key)
+            {
+                _key = key;
+            }
+
+            public object AlgorithmDetails
+            {
+                get { return new AlgorithmIdentifier(PkcsObjectIdentifiers.Sha256WithRsaEncryption, DerNull.Instance); }
+            }
+
+            public Stream Stream
+            {
+                get { return _data; }
+            }
+
+            public IStreamCalculator<IBlockResult> CreateCalculator()
+            {
+                return new KeySignatureFactory(_key);
+            }
+
+            public IBlockResult GetResult()
+            {
+                return new SimpleBlockResult(_key.SignData(_data.ToArray(), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
             }
         }
 

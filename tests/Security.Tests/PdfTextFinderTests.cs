@@ -70,6 +70,12 @@ namespace Security.Tests
             Assert.InRange(location.X, 58, 62);
             Assert.InRange(location.Y, 759, 761);
             Assert.InRange(location.Width, PdfTextFinder.GetTextWidth(12, "Số:"), PdfTextFinder.GetTextWidth(14, "Số:"));
+
+            // A word after other text of a line's one text-show operation.
+            string date = MakePdf(12, (60, 800, new[] { "QUYẾT ĐỊNH" }), (300, 760, new[] { "Hà Nam, ngày 05 tháng 3 năm 2026" }));
+            location = Assert.Single(Assert.Single(PdfTextFinder.FindText(date, "tháng", 1, true)).Locations);
+            Assert.InRange(location.X, 300 + PdfTextFinder.GetTextWidth(12, "Hà Nam, ngày"), 300 + PdfTextFinder.GetTextWidth(12, "Hà Nam, ngày 05 "));
+            Assert.InRange(location.Y, 759, 761);
         }
 
         [Fact]

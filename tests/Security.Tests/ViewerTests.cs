@@ -19,6 +19,7 @@ namespace Security.Tests
 {
     public class ViewerTests : IDisposable
     {
+        private static readonly string ProgramPath = Path.Combine(Path.GetDirectoryName(typeof(FormComment).Assembly.Location), "Security.exe");
         private readonly TestPki _pki = new TestPki();
 
         public void Dispose()
@@ -168,19 +169,20 @@ namespace Security.Tests
         public void SignaturesAlreadyInTheFileAreCheckedAndATamperedOneIsInvalid()
         {
             var signer = _pki.AddSigner("CN=Phạm Thị Dung, C=VN", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddYears(1));
-            string Sign()
+            string Sign(string input)
             {
                 string signed = Path.GetTempFileName();
-                new VELTARACrypto.PdfSigner(PdfTextFinderTests.MakeLetter(), signed, signer) { SignatureDescription = "Phạm Thị Dung" }
+                new VELTARACrypto.PdfSigner(input, signed, signer) { SignatureDescription = "Phạm Thị Dung" }
                     .Sign(1, 300, 100, 150, 50, null, null);
                 return signed;
             }
 
-            string beforeRevocation = Sign();
+            string beforeRevocation = Sign(PdfTextFinderTests.MakeLetter());
+            string twice = Sign(beforeRevocation);
             System.Threading.Thread.Sleep(1500);
             _pki.Revoke(signer);
             System.Threading.Thread.Sleep(1500);
-            string afterRevocation = Sign();
+            string afterRevocation = Sign(PdfTextFinderTests.MakeLetter());
 
             byte[] file = File.ReadAllBytes(beforeRevocation);
             var state = PdfViewer.CheckSignatures(file, true, true, null, null).Single();
@@ -192,6 +194,46 @@ namespace Security.Tests
             state = PdfViewer.CheckSignatures(file, true, true, null, null).Single();
             Assert.False(state.Valid);
 
+            // A later signature keeps the earlier one valid; content appended after the last signature does not.
+            Assert.All(PdfViewer.CheckSignatures(File.ReadAllBytes(twice), true, true, null, null), s => Assert.True(s.Valid, s.Message));
+            string appended = Path.GetTempFileName();
+            using (var stream = new FileStream(appended, FileMode.Create))
+            {
+                var stamper = new PdfStamper(new PdfReader(twice), stream, '\0', true);
+                stamper.GetOverContent(1).Rectangle(10, 10, 50, 50);
+                stamper.Close();
+            }
+
+            Assert.All(PdfViewer.CheckSignatures(File.ReadAllBytes(appended), true, true, null, null), s => Assert.False(s.Valid));
+
+            // A signature field without a place on its page: its check fails in the background and the window stays open.
+            string placeless = Path.GetTempFileName();
+            using (var stream = new FileStream(placeless, FileMode.Create))
+            {
+                var reader = new PdfReader(PdfTextFinderTests.MakeLetter());
+                var stamper = new PdfStamper(reader, stream);
+                var value = new PdfDictionary(PdfName.Sig);
+                value.Put(PdfName.Contents, new PdfString(new byte[] { 0 }));
+                value.Put(PdfName.Byterange, new PdfArray(new[] { 0, 1, 2, 3 }));
+                var field = new PdfDictionary(PdfName.Annot);
+                field.Put(PdfName.Subtype, PdfName.Widget);
+                field.Put(PdfName.Ft, PdfName.Sig);
+                field.Put(PdfName.T, new PdfString("Sig"));
+                field.Put(PdfName.V, value);
+                PdfIndirectReference reference = stamper.Writer.AddToBody(field).IndirectReference;
+                reader.GetPageN(1).Put(PdfName.Annots, new PdfArray(reference));
+                var form = new PdfDictionary();
+                form.Put(PdfName.Fields, new PdfArray(reference));
+                reader.Catalog.Put(PdfName.Acroform, form);
+                stamper.Close();
+            }
+
+            using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + ProgramPath + "\" FormSignApproved \"" + placeless + "\"") { UseShellExecute = false }))
+            {
+                Assert.False(program.WaitForExit(15000));
+                program.Kill();
+            }
+
             state = PdfViewer.CheckSignatures(File.ReadAllBytes(afterRevocation), true, false, null, null).Single();
             Assert.Equal("Chữ ký không hợp lệ: " + StringTable.ReadString(12076), state.Message);
         }
@@ -199,7 +241,6 @@ namespace Security.Tests
         [Fact]
         public void TheEvaluationPeriodEndsTheProgramAfterThirtyDays()
         {
-            string exe = Path.Combine(Path.GetDirectoryName(typeof(FormComment).Assembly.Location), "Security.exe");
             object FirstUse(object value = null)
             {
                 // Mono writes a registry key to disk when it is closed, so each change gets a key of its own.
@@ -222,7 +263,7 @@ namespace Security.Tests
                 foreach (object start in new object[] { DateTime.Now.AddDays(-31).ToString("o", CultureInfo.InvariantCulture), DateTime.Now.AddDays(5).ToString("o", CultureInfo.InvariantCulture), 20260305 })
                 {
                     FirstUse(start);
-                    var run = new ProcessStartInfo("mono", "\"" + exe + "\" FormComment \"" + PdfTextFinderTests.MakeLetter() + "\"")
+                    var run = new ProcessStartInfo("mono", "\"" + ProgramPath + "\" FormComment \"" + PdfTextFinderTests.MakeLetter() + "\"")
                     {
                         RedirectStandardOutput = true,
                         UseShellExecute = false

@@ -169,10 +169,10 @@ namespace VELTARA.PdfViewer
                 var settings = (AllowedOnlineChecking, AllowedOCSPChecking, AdditionalCRLs, AdditionalCerts);
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
-                    List<SignatureState> states = CheckSignatures(data, settings.AllowedOnlineChecking, settings.AllowedOCSPChecking,
-                        settings.AdditionalCRLs, settings.AdditionalCerts);
                     try
                     {
+                        List<SignatureState> states = CheckSignatures(data, settings.AllowedOnlineChecking, settings.AllowedOCSPChecking,
+                            settings.AdditionalCRLs, settings.AdditionalCerts);
                         BeginInvoke((Action)(() =>
                         {
                             if (generation == _checkGeneration)
@@ -509,8 +509,8 @@ namespace VELTARA.PdfViewer
         }
 
         /// <summary>
-        /// Checks every signature of the file: the signed bytes against its CMS, and the signer's certificate at the
-        /// signing time with CertChecker.
+        /// Checks every signature of the file: the signed bytes against its CMS, that nothing but signatures was added
+        /// after it, and the signer's certificate at the signing time with CertChecker.
         /// </summary>
         internal static List<SignatureState> CheckSignatures(byte[] file, bool onlineChecking, bool ocspChecking, string[] crls, X509Certificate[] certs)
         {
@@ -519,6 +519,8 @@ namespace VELTARA.PdfViewer
             try
             {
                 AcroFields fields = reader.AcroFields;
+                // Only later signatures may follow a signature: content appended after the last one changes what each signed.
+                bool lastSigned = fields.GetSignatureNames().Any(fields.SignatureCoversWholeDocument);
                 foreach (string name in fields.GetSignatureNames())
                 {
                     float[] position = fields.GetFieldPositions(name);
@@ -541,7 +543,7 @@ namespace VELTARA.PdfViewer
                         var cms = new CmsSignedData(new CmsProcessableByteArray(signed.ToArray()), content);
                         SignerInformation signer = cms.GetSignerInfos().GetSigners().Cast<SignerInformation>().First();
                         X509Certificate cert = cms.GetCertificates().EnumerateMatches(signer.SignerID).First();
-                        if (!signer.Verify(cert))
+                        if (!signer.Verify(cert) || !lastSigned)
                         {
                             throw new CmsException("signature");
                         }
