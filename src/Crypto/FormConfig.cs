@@ -242,6 +242,8 @@ namespace ObsaNor.Crypto
                     MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
                 {
                     _cryptoConfig.PdfSignerProfiles.RemoveAt(cboSigConfiglist.SelectedIndex);
+                    if (_cryptoConfig.DefaultProfileId >= cboSigConfiglist.SelectedIndex)
+                        _cryptoConfig.DefaultProfileId = _cryptoConfig.DefaultProfileId == cboSigConfiglist.SelectedIndex ? -1 : _cryptoConfig.DefaultProfileId - 1;
                     _cryptoConfig.SaveProfiles();
                     LoadSigConfigProfiles();
                     ResetSignatureProfileForm();
@@ -357,8 +359,9 @@ namespace ObsaNor.Crypto
 
             while (true)
             {
+                using (var font = new Font(StringTable.ReadString(5704), defaultSize, FontStyle.Bold, GraphicsUnit.Pixel))
                 if (TextRenderer.MeasureText(reasonText.ToString(),
-                    new Font(StringTable.ReadString(5704), defaultSize, FontStyle.Bold, GraphicsUnit.Pixel),
+                    font,
                     new Size(lbPreviewText.Width / 2, lbPreviewText.Height - 10),
                     TextFormatFlags.TextBoxControl | TextFormatFlags.WordBreak).Height > lbPreviewText.Height ||
                     defaultSize > 30)
@@ -818,8 +821,12 @@ namespace ObsaNor.Crypto
                 this.chkTextShowTime.Checked = pdfSignerProfile.ShowDate;
                 this.chkTextShowLabel.Checked = pdfSignerProfile.ShowLabel;
                 if (pdfSignerProfile.Image != null)
+                {
+                    System.Drawing.Image previous = this.pbxPreviewImage.Image;
                     this.pbxPreviewImage.Image =
                         (System.Drawing.Image) CryptoConfig.Base64ToBitmap(pdfSignerProfile.Image);
+                    previous?.Dispose();
+                }
                 if (pdfSignerProfile.Page == 0)
                     this.cbxSig.SelectedIndex = 1;
                 else if (pdfSignerProfile.Page == 1)

@@ -117,6 +117,23 @@ namespace Security.Tests
             Assert.Equal(0, config.PdfSignerProfiles.Single().Mode);
             Assert.Equal(200, config.PdfSignerProfiles.Single().SignatureWidth);
             Assert.Equal(-1, config.DefaultProfileId);
+
+            // Deleting a profile before the default one leaves the default on the same profile.
+            config.PdfSignerProfiles.Insert(0, new SignatureProfile { Name = "Cá nhân", ProfileType = SignatureProfile.PROFILE_TYPE_CA_NHAN });
+            config.SaveProfiles();
+            config.DefaultProfileId = 1;
+            using (var form = new FormConfig())
+            {
+                Call(form, "SetupFormDefaultConfiguration");
+                Field<TabControl>(form, "tabControl").SelectedTab = Field<TabPage>(form, "tabSignatures");
+                Field<ComboBox>(form, "cboSigConfiglist").SelectedIndex = 0;
+                ViewerTests.WhenShown<Form>(question => { question.DialogResult = DialogResult.OK; return true; });
+                Call(form, "btnDelete_Click", null, EventArgs.Empty);
+            }
+
+            config = new CryptoConfig();
+            Assert.Equal("Tổ chức", config.PdfSignerProfiles.Single().Name);
+            Assert.Equal(0, config.DefaultProfileId);
         }
     }
 }

@@ -503,7 +503,7 @@ namespace VELTARA.Config
         {
             using (MemoryStream ms = new MemoryStream())
             {
-                img.Save(ms, img.RawFormat);
+                img.Save(ms, img.RawFormat.Guid == System.Drawing.Imaging.ImageFormat.MemoryBmp.Guid ? System.Drawing.Imaging.ImageFormat.Png : img.RawFormat);
                 return Convert.ToBase64String(ms.ToArray());
             }
         }
@@ -514,8 +514,9 @@ namespace VELTARA.Config
             {
                 if (string.IsNullOrEmpty(imgBase64)) return Resources2.quoc_huy_vietnam;
                 using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(imgBase64)))
+                using (Image image = Image.FromStream(ms))
                 {
-                    return new Bitmap(Image.FromStream(ms));
+                    return new Bitmap(image);
                 }
             }
             catch (Exception ex)
