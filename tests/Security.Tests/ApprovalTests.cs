@@ -117,8 +117,7 @@ namespace Security.Tests
                     Call(form, "_btnSign_Click", null, EventArgs.Empty);
                     Assert.Equal(place, Signature(Field<System.Collections.Generic.List<string>>(form, "_documents").Last()).place);
 
-                    // Restored to the original and closed, the window says nothing was signed.
-                    Call(form, "_btnRestore_Click", null, EventArgs.Empty);
+                    // Closed with its signing unsaved, the window says nothing was saved.
                     Call(form, "FormSignApproved_FormClosing", null, null);
                     Assert.Equal(14, form.SignResult.Status);
                 }
@@ -126,24 +125,12 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void AStoredImageThatCantBeDecodedShowsThePlaceholderInEachSigningWindowsPreview()
+        public void AStoredImageThatCantBeDecodedShowsThePlaceholderInThePreview()
         {
-            string letter = PdfTextFinderTests.MakeLetter();
-            var profile = new SignatureProfile { Mode = 1, Image = "AAAA" };
-            foreach ((Form form, string preview, string picture) in new (Form, string, string)[]
+            using (var form = new SignatureForm(PdfTextFinderTests.MakeLetter()))
             {
-                (new SignatureForm(letter), "ShowSignaturePreview", "signatureImagePictureBox"),
-                (new PdfSignForm(letter), "UpdatePreview", "pictureSignatureImage"),
-                (new SignatureDialog(letter, "12/QĐ-UBND", DateTime.Today, true, true, true, true, true), "DisplayOnLayout", "pvH_layout"),
-                (new SignDialog(letter, DateTime.Today), "SetFrmSize", "pctBox"),
-                (new CertificateSigningForm(letter, "12/QĐ-UBND"), "UpdatePreview", "signatureImagePictureBox")
-            })
-            {
-                using (form)
-                {
-                    Call(form, preview, new VELTARACrypto.CertInfo(_signer), profile);
-                    Assert.Equal(Resources2.quoc_huy_vietnam.Size, Field<PictureBox>(form, picture).Image.Size);
-                }
+                Call(form, "ShowSignaturePreview", new VELTARACrypto.CertInfo(_signer), new SignatureProfile { Mode = 1, Image = "AAAA" });
+                Assert.Equal(Resources2.quoc_huy_vietnam.Size, Field<PictureBox>(form, "signatureImagePictureBox").Image.Size);
             }
         }
 

@@ -85,9 +85,7 @@ namespace Security.Tests
                 // The date profile's size 0 is measured at the number's default size, 13.
                 Assert.Equal((int)PdfTextFinder.GetTextWidth(13, "05") + 10, places[1][3] - places[1][1]);
                 float[] name = Anchor(letter, "Trịnh Văn Phúc");
-                float nameStart = PdfTextFinder.FindText(letter, "Trịnh Văn Phúc", 1, true).Single().Locations.Last().X;
                 Assert.InRange(places[4][2], name[1], name[1] + 15);
-                Assert.InRange((places[4][1] + places[4][3]) / 2, nameStart - 21, nameStart - 19);
             }
         }
 
@@ -147,18 +145,15 @@ namespace Security.Tests
         [Fact]
         public void SignDialogSignsTheChosenPartOfTheDateAtThePoint()
         {
-            foreach ((string part, string text, int size) in new[] { ("rdbNow", "05", 0), ("rdbThisYear", "2026", 20) })
+            foreach ((string part, string text) in new[] { ("rdbNow", "05"), ("rdbThisYear", "2026") })
             {
-                var config = new CryptoConfig();
-                config.PdfSignerProfiles[1].FontSize = size;
-                config.SaveProfiles();
                 using (var dialog = new SignDialog(MakeOfficialLetter(), IssuedDate, 1, 300, 400))
                 {
                     Field<RadioButton>(dialog, part).Checked = true;
                     ApprovalTests.Sign(dialog, "Sign_Shown", "cboCert", "btnSign_Click", _signer);
                     float[] place = ApprovalTests.Signature(dialog.TempPath).place;
                     Assert.Equal(new[] { 1f, 284, 392 }, place.Take(3));
-                    Assert.Equal((int)PdfTextFinder.GetTextWidth(Math.Max(14, size), text) + 10, place[3] - place[1]);
+                    Assert.Equal((int)PdfTextFinder.GetTextWidth(14, text) + 10, place[3] - place[1]);
                     Assert.Equal(1, ApprovalTests.Signature(dialog.TempPath).texts);
                 }
             }

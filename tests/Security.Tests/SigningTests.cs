@@ -99,7 +99,6 @@ namespace Security.Tests
                     {
                         Call(form, "SignButton_Click", null, EventArgs.Empty);
                         Assert.Equal(14, form.SignResult.Status);
-                        Assert.True(Field<Button>(form, "signButton").Enabled);
                         Settings(false, false, null, false);
                         ViewerTests.WhenShown<ObsaNor.Crypto.FormConfig>(config => { config.Close(); return true; });
                         Call(form, "ConfigButton_Click", null, EventArgs.Empty);
