@@ -131,8 +131,7 @@ namespace PdfSigning
                         indexInLine = FindMatchIndex(currentText, strSearch);
                         if (indexInLine != -1)
                         {
-                            var currentLineString = currentText.Substring(0, indexInLine);
-                            currentLineString = currentText.Substring(indexInLine);
+                            var currentLineString = currentText.Substring(indexInLine);
 
                             var ascent1 = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
                                 - currentLocation.DescentLine.GetEndPoint().Get(Vector.I2);
