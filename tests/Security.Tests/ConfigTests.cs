@@ -31,7 +31,7 @@ namespace Security.Tests
             Assert.NotNull(Resources2.quoc_huy_vietnam);
             Assert.NotNull(Resources2.Veltara);
             Assert.NotNull(Resources2.ic_config);
-            Assert.Equal(File.ReadAllBytes(RepositoryPath("src/BelnoRel/BelnoRel/Resources/times.ttf")), Resources2.times);
+            Assert.Equal(File.ReadAllBytes(RepositoryPath("src/BelnoRel/Resources/times.ttf")), Resources2.times);
         }
 
         [Fact]
