@@ -28,15 +28,15 @@ namespace PdfSigning
 
 		private readonly List<string> _tmpFiles;
 
-		private bool CAdES = true;
+		private bool signNumber = true;
 
-		private bool CAdESA = true;
+		private bool signDay = true;
 
-		private bool cAdESBaseline;
+		private bool signMonth;
 
-		private bool cAdESBaselineA;
+		private bool signYear;
 
-		private bool initCerts = true;
+		private bool signDocument = true;
 
 		private string filin;
 
@@ -97,8 +97,8 @@ namespace PdfSigning
 		private Label labelHSD;
 
 		public SignatureDialog(string fileIn, string filout, DateTime reportDate,
-			bool CAdES = true, bool CAdESA = true, bool CAdESBaseline = false, bool CAdESBaselineA = false,
-			bool initCerts = true)
+			bool signNumber = true, bool signDay = true, bool signMonth = false, bool signYear = false,
+			bool signDocument = true)
 		{
 			SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 			InitializeComponent();
@@ -113,11 +113,11 @@ namespace PdfSigning
 			_tmpFiles = new List<string>();
 			_config = new CryptoConfig();
 
-			this.CAdES = CAdES;
-			this.CAdESA = CAdESA;
-			this.cAdESBaseline = CAdESBaseline;
-			this.cAdESBaselineA = CAdESBaselineA;
-			this.initCerts = initCerts;
+			this.signNumber = signNumber;
+			this.signDay = signDay;
+			this.signMonth = signMonth;
+			this.signYear = signYear;
+			this.signDocument = signDocument;
 			this.filout = filout;
 			m_date = reportDate;
 			Text = SignHelper.ResourceTextTwo;
@@ -603,14 +603,14 @@ namespace PdfSigning
 				var sourcePath = filin;
 				outFile = "";
 				var progress = 0;
-				if (CAdES)
+				if (signNumber)
 				{
 					progress += 10;
 					backgroundWorkerSign.ReportProgress(progress, StringTable.ReadString(19423));
 					outFile = Path.GetTempFileName();
 					Invoke((MethodInvoker) (() => _SignCertificate(sourcePath, outFile, filout)));
 				}
-				if (CAdESA)
+				if (signDay)
 				{
 					progress += 10;
 					backgroundWorkerSign.ReportProgress(progress, StringTable.ReadString(22602));
@@ -623,7 +623,7 @@ namespace PdfSigning
 					outFile = Path.GetTempFileName();
 					Invoke((MethodInvoker) (() => _SignDay(dayInput, outFile)));
 				}
-				if (cAdESBaseline)
+				if (signMonth)
 				{
 					progress += 10;
 					backgroundWorkerSign.ReportProgress(progress, StringTable.ReadString(22695));
@@ -636,7 +636,7 @@ namespace PdfSigning
 					outFile = Path.GetTempFileName();
 					Invoke((MethodInvoker) (() => _SignMonth(monthInput, outFile)));
 				}
-				if (cAdESBaselineA)
+				if (signYear)
 				{
 					progress += 10;
 					backgroundWorkerSign.ReportProgress(progress, StringTable.ReadString(22790));
@@ -649,7 +649,7 @@ namespace PdfSigning
 					outFile = Path.GetTempFileName();
 					Invoke((MethodInvoker) (() => _SignYear(yearInput, outFile)));
 				}
-				if (initCerts)
+				if (signDocument)
 				{
 					progress += 10;
 					backgroundWorkerSign.ReportProgress(progress, StringTable.ReadString(12813));
@@ -988,7 +988,7 @@ namespace PdfSigning
 				toolStripStatusLabel1.Text = StringTable.ReadString(13249);
 				return;
 			}
-			if (CAdES)
+			if (signNumber)
 			{
 				if (string.IsNullOrEmpty(filout))
 				{
@@ -1001,7 +1001,7 @@ namespace PdfSigning
 					return;
 				}
 			}
-			if (CAdESA || cAdESBaseline || cAdESBaselineA)
+			if (signDay || signMonth || signYear)
 			{
 				if (m_date == DateTime.MinValue)
 				{
