@@ -40,7 +40,7 @@ namespace PdfSigning
 
 		private string filin;
 
-		private string filout;
+		private string documentNumber;
 
 		private DateTime m_date;
 
@@ -50,9 +50,9 @@ namespace PdfSigning
 
 		private SignatureProfile signProfile;
 
-		private SignatureProfile signProfile31;
+		private SignatureProfile numberProfile;
 
-		private SignatureProfile signProfile32;
+		private SignatureProfile dateProfile;
 
 		private IContainer components;
 
@@ -96,7 +96,7 @@ namespace PdfSigning
 
 		private Label labelHSD;
 
-		public SignatureDialog(string fileIn, string filout, DateTime reportDate,
+		public SignatureDialog(string fileIn, string documentNumber, DateTime reportDate,
 			bool signNumber = true, bool signDay = true, bool signMonth = false, bool signYear = false,
 			bool signDocument = true)
 		{
@@ -118,7 +118,7 @@ namespace PdfSigning
 			this.signMonth = signMonth;
 			this.signYear = signYear;
 			this.signDocument = signDocument;
-			this.filout = filout;
+			this.documentNumber = documentNumber;
 			m_date = reportDate;
 			Text = SignHelper.ResourceTextTwo;
 		}
@@ -143,7 +143,7 @@ namespace PdfSigning
 
 		public string InputPath
 		{
-			get { return filout; }
+			get { return documentNumber; }
 		}
 
 		public DateTime SignDate
@@ -531,11 +531,11 @@ namespace PdfSigning
 			{
 				if (signpf.ProfileType == 1)
 				{
-					signProfile31 = signpf;
+					numberProfile = signpf;
 				}
 				else if (signpf.ProfileType == 2)
 				{
-					signProfile32 = signpf;
+					dateProfile = signpf;
 				}
 			}
 		}
@@ -608,7 +608,7 @@ namespace PdfSigning
 					progress += 10;
 					backgroundWorkerSign.ReportProgress(progress, StringTable.ReadString(19423));
 					outFile = Path.GetTempFileName();
-					Invoke((MethodInvoker) (() => _SignCertificate(sourcePath, outFile, filout)));
+					Invoke((MethodInvoker) (() => _SignNumber(sourcePath, outFile, documentNumber)));
 				}
 				if (signDay)
 				{
@@ -660,7 +660,7 @@ namespace PdfSigning
 						_tmpFiles.Add(sealInput);
 					}
 					outFile = Path.GetTempFileName();
-					Invoke((MethodInvoker) (() => _SignProcess(sealInput, outFile)));
+					Invoke((MethodInvoker) (() => _SignDocument(sealInput, outFile)));
 				}
 				backgroundWorkerSign.ReportProgress(100);
 			}
@@ -673,7 +673,7 @@ namespace PdfSigning
 			}
 		}
 
-		private void _SignCertificate(string fileInput, string outPut, string description)
+		private void _SignNumber(string fileInput, string outPut, string description)
 		{
 			try
 			{
@@ -691,7 +691,7 @@ namespace PdfSigning
 					Contact = SignHelper.ResourceTextFour
 				};
 				pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.DESCRIPTION;
-				pdfSigner.DescriptionFontSize = signProfile31.FontSize;
+				pdfSigner.DescriptionFontSize = numberProfile.FontSize;
 				pdfSigner.RSAPSSMode = _config.IsPSS;
 				iText.Signatures.TSAClientBouncyCastle ITSA = null;
 				if (_config.UsedTsa)
@@ -709,10 +709,10 @@ namespace PdfSigning
 				{
 					pdfSigner.Standard = iText.Signatures.PdfSigner.CryptoStandard.CMS;
 				}
-				var fontSize = signProfile31.FontSize == 0 ? 13 : signProfile31.FontSize;
+				var fontSize = numberProfile.FontSize == 0 ? 13 : numberProfile.FontSize;
 				var width = (int) PdfTextFinder.GetTextWidth((float) fontSize, description);
 				var height = (int) (PdfTextFinder.GetLineHeight((float) fontSize, description) - 0.5f);
-				var offset = signProfile31.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / signProfile31.FontSize);
+				var offset = numberProfile.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / numberProfile.FontSize);
 				var location = match.Locations[0];
 				pdfSigner.Sign(match.Page, (int) (location.X + location.Width + 2f), (int) location.Y - offset - 1,
 					width + 10, height + 7, ITSA, null);
@@ -762,7 +762,7 @@ namespace PdfSigning
 			}
 		}
 
-		private void _SignProcess(string fileInput, string outPut)
+		private void _SignDocument(string fileInput, string outPut)
 		{
 			var shuoyu = 0;
 			var signPage = 1;
@@ -936,7 +936,7 @@ namespace PdfSigning
 						Contact = SignHelper.ResourceTextFour
 					};
 					pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.DESCRIPTION;
-					pdfSigner.DescriptionFontSize = signProfile32.FontSize;
+					pdfSigner.DescriptionFontSize = dateProfile.FontSize;
 					pdfSigner.DescriptionStyleItalic = true;
 					pdfSigner.RSAPSSMode = _config.IsPSS;
 					iText.Signatures.TSAClientBouncyCastle ITSA = null;
@@ -955,10 +955,10 @@ namespace PdfSigning
 					{
 						pdfSigner.Standard = iText.Signatures.PdfSigner.CryptoStandard.CMS;
 					}
-					var fontSize = signProfile32.FontSize == 0 ? 13 : signProfile32.FontSize;
+					var fontSize = dateProfile.FontSize == 0 ? 13 : dateProfile.FontSize;
 					var width = (int) PdfTextFinder.GetTextWidth((float) fontSize, value);
 					var height = (int) PdfTextFinder.GetLineHeight((float) fontSize, value);
-					var offset = signProfile32.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / signProfile32.FontSize);
+					var offset = dateProfile.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / dateProfile.FontSize);
 					pdfSigner.Sign(match.Page, (int) (location.X + location.Width + 2f), (int) location.Y - offset - 1,
 						width + 10, height + 6, ITSA, null);
 					break;
@@ -990,12 +990,12 @@ namespace PdfSigning
 			}
 			if (signNumber)
 			{
-				if (string.IsNullOrEmpty(filout))
+				if (string.IsNullOrEmpty(documentNumber))
 				{
 					toolStripStatusLabel1.Text = StringTable.ReadString(19569);
 					return;
 				}
-				if (signProfile31 == null)
+				if (numberProfile == null)
 				{
 					toolStripStatusLabel1.Text = StringTable.ReadString(18203);
 					return;
@@ -1008,7 +1008,7 @@ namespace PdfSigning
 					toolStripStatusLabel1.Text = StringTable.ReadString(23686);
 					return;
 				}
-				if (signProfile32 == null)
+				if (dateProfile == null)
 				{
 					toolStripStatusLabel1.Text = StringTable.ReadString(18361);
 					return;
