@@ -322,7 +322,7 @@ namespace PdfSigning
 			cbTypeSignature.Items.Clear();
 			foreach (var signProfile in _config.PdfSignerProfiles)
 			{
-				if (signProfile.ProfileType == 4)
+				if (signProfile.ProfileType == SignatureProfile.PROFILE_TYPE_TO_CHUC)
 				{
 					var index0 = cbTypeSignature.Items.Add(signProfile);
 				}
@@ -358,31 +358,31 @@ namespace PdfSigning
 					}
 			if (signpf.Mode != LayoutMode.OnlyImage)
 			{
-				var num = 5f;
-				string dn, email;
+				var fontSize = 5f;
+				string org, email;
 				if (cert == null)
 				{
 					email = StringTable.ReadString(5882);
-					dn = StringTable.ReadString(5986);
+					org = StringTable.ReadString(5986);
 				}
 				else
 				{
 					email = cert.Email;
-					dn = cert.O;
+					org = cert.O;
 				}
 
 				var description = new StringBuilder();
 				switch (signpf.ProfileType)
 				{
-					case 1:
+					case SignatureProfile.PROFILE_TYPE_SO_CV_DI:
 						description.Append(StringTable.ReadString(19244));
-						num = 14f;
-						labelLayout.Font = new Font("Times New Roman", num, FontStyle.Regular, GraphicsUnit.Pixel);
+						fontSize = 14f;
+						labelLayout.Font = new Font("Times New Roman", fontSize, FontStyle.Regular, GraphicsUnit.Pixel);
 						break;
-					case 2:
+					case SignatureProfile.PROFILE_TYPE_NGAY_CV_DI:
 						description.Append(DateTime.Now.ToString(StringTable.ReadString(19267)));
-						num = 14f;
-						labelLayout.Font = new Font("Times New Roman", num, FontStyle.Italic, GraphicsUnit.Pixel);
+						fontSize = 14f;
+						labelLayout.Font = new Font("Times New Roman", fontSize, FontStyle.Italic, GraphicsUnit.Pixel);
 						break;
 					default:
 						if (signpf.ShowLabel)
@@ -391,7 +391,7 @@ namespace PdfSigning
 							{
 								description.Append(Environment.NewLine);
 								description.Append(StringTable.ReadString(19288));
-								description.Append(dn);
+								description.Append(org);
 							}
 							if (signpf.ShowEmail && !string.IsNullOrEmpty(email))
 							{
@@ -413,7 +413,7 @@ namespace PdfSigning
 							if (signpf.ShowOrg)
 							{
 								description.Append(Environment.NewLine);
-								description.Append(dn);
+								description.Append(org);
 							}
 							if (signpf.ShowEmail && !string.IsNullOrEmpty(email))
 							{
@@ -427,8 +427,8 @@ namespace PdfSigning
 									CultureInfo.CreateSpecificCulture(StringTable.ReadString(19365))));
 							}
 						}
-						num = 8f;
-						labelLayout.Font = new Font("Times New Roman", num + 1, FontStyle.Regular, GraphicsUnit.Pixel);
+						fontSize = 8f;
+						labelLayout.Font = new Font("Times New Roman", fontSize + 1, FontStyle.Regular, GraphicsUnit.Pixel);
 						labelLayout.TextAlign = ContentAlignment.TopLeft;
 						break;
 				}
@@ -529,11 +529,11 @@ namespace PdfSigning
 		{
 			foreach (var signpf in _config.PdfSignerProfiles)
 			{
-				if (signpf.ProfileType == 1)
+				if (signpf.ProfileType == SignatureProfile.PROFILE_TYPE_SO_CV_DI)
 				{
 					numberProfile = signpf;
 				}
-				else if (signpf.ProfileType == 2)
+				else if (signpf.ProfileType == SignatureProfile.PROFILE_TYPE_NGAY_CV_DI)
 				{
 					dateProfile = signpf;
 				}
