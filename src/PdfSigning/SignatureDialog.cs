@@ -764,7 +764,7 @@ namespace PdfSigning
 
 		private void _SignDocument(string fileInput, string outPut)
 		{
-			var shuoyu = 0;
+			var markerMissing = 0;
 			var signPage = 1;
 			int X, Y;
 			X = Y = 0;
@@ -772,57 +772,57 @@ namespace PdfSigning
 			{
 				throw new ArgumentException(StringTable.ReadString(21271));
 			}
-			var list3 =
+			var nameMatches =
 				PdfTextFinder.FindText(fileInput, signProfile.SignerName, 0, true);
-			if (list3.Count == 0)
+			if (nameMatches.Count == 0)
 			{
 				throw new Exception(StringTable.ReadString(21396));
 			}
 
-			List<PdfTextFinder.PageMatch> list4 = null;
+			List<PdfTextFinder.PageMatch> markerMatches = null;
 			if (string.IsNullOrEmpty(signProfile.AdditionalInfo))
 			{
-				list4 = PdfTextFinder.FindText(fileInput, "[ky_truoc]", 0, true);
+				markerMatches = PdfTextFinder.FindText(fileInput, "[ky_truoc]", 0, true);
 			}
 			else
 			{
-				list4 = PdfTextFinder.FindText(fileInput, signProfile.AdditionalInfo, 0, true);
+				markerMatches = PdfTextFinder.FindText(fileInput, signProfile.AdditionalInfo, 0, true);
 			}
-			if (list4.Count == 0)
+			if (markerMatches.Count == 0)
 			{
-				shuoyu = 1;
+				markerMissing = 1;
 			}
 			var isPostition = false;
-			for (var index0 = list3.Count - 1; index0 >= 0; index0--)
+			for (var i = nameMatches.Count - 1; i >= 0; i--)
 			{
-				var pdfsearchOutput0 = list3[index0];
-				if (shuoyu == 0 && pdfsearchOutput0.Page != list4[0].Page)
+				var nameMatch = nameMatches[i];
+				if (markerMissing == 0 && nameMatch.Page != markerMatches[0].Page)
 				{
 					continue;
 				}
-				var location = pdfsearchOutput0.Locations[0];
-				for (var index1 = pdfsearchOutput0.Locations.Count - 1; index1 >= 0; index1--)
+				var location = nameMatch.Locations[0];
+				for (var j = nameMatch.Locations.Count - 1; j >= 0; j--)
 				{
-					var location1 = pdfsearchOutput0.Locations[index1];
-					if (shuoyu == 0)
+					var candidate = nameMatch.Locations[j];
+					if (markerMissing == 0)
 					{
-						if (location1.X < 200f)
+						if (candidate.X < 200f)
 						{
 							continue;
 						}
-						if (!(location1.Y < list4[0].Locations[0].Y))
+						if (!(candidate.Y < markerMatches[0].Locations[0].Y))
 						{
 							continue;
 						}
-						location = location1;
+						location = candidate;
 						break;
 					} else
 					{
-						location = location1;
+						location = candidate;
 						break;
 					}
 				}
-				signPage = pdfsearchOutput0.Page;
+				signPage = nameMatch.Page;
 				X = (int) (location.X - signProfile.SignatureWidth/2) - 20;
 				Y = (int) (location.Y + 2f*location.Height) + 10;
 				isPostition = true;
@@ -832,23 +832,23 @@ namespace PdfSigning
 			{
 				throw new Exception(StringTable.ReadString(21530));
 			}
-			Bitmap bitmap1 = null;
+			Bitmap signatureImage = null;
 			try
 			{
-				var img_logo_pNg = Path.GetTempFileName();
-				_tmpFiles.Add(img_logo_pNg);
-				Bitmap bitmap3 = null;
+				var imageFile = Path.GetTempFileName();
+				_tmpFiles.Add(imageFile);
+				Bitmap profileImage = null;
 				try
 				{
-					bitmap3 = CryptoConfig.Base64ToBitmap(signProfile.Image);
+					profileImage = CryptoConfig.Base64ToBitmap(signProfile.Image);
 				}
 				catch
 				{
-					bitmap3 = Resources2.quoc_huy_vietnam;
+					profileImage = Resources2.quoc_huy_vietnam;
 				}
-				bitmap3.Save(img_logo_pNg);
-				bitmap3.Dispose();
-				bitmap1 = (Bitmap) Image.FromFile(img_logo_pNg);
+				profileImage.Save(imageFile);
+				profileImage.Dispose();
+				signatureImage = (Bitmap) Image.FromFile(imageFile);
 				var pdfSigner = new PdfSigner(fileInput, outPut, _info.X509)
 				{
 					Reason = string.Format(StringTable.ReadString(12914), _info.ToString()),
@@ -867,11 +867,11 @@ namespace PdfSigning
 						break;
 					case LayoutMode.OnlyImage:
 						pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.GRAPHIC;
-						pdfSigner.SignatureImage = CryptoConfig.BitmapToImage(bitmap1);
+						pdfSigner.SignatureImage = CryptoConfig.BitmapToImage(signatureImage);
 						break;
 					default:
 						pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.GRAPHIC_AND_DESCRIPTION;
-						pdfSigner.SignatureImage = CryptoConfig.BitmapToImage(bitmap1);
+						pdfSigner.SignatureImage = CryptoConfig.BitmapToImage(signatureImage);
 						break;
 				}
 				pdfSigner.RSAPSSMode = _config.IsPSS;
@@ -904,9 +904,9 @@ namespace PdfSigning
 			}
 			finally
 			{
-				if (bitmap1 != null)
+				if (signatureImage != null)
 				{
-					bitmap1.Dispose();
+					signatureImage.Dispose();
 				}
 			}
 		}
