@@ -229,8 +229,7 @@ namespace PdfSigning
 					_hasInitedCerts = true;
 					if ((_info.X509.NotAfter - DateTime.Now).TotalDays <= 60)
 					{
-						var dateTime = string.Format(StringTable.ReadString(12467), _info.X509.NotAfter.ToString("dd/MM/yyyy"));
-						labelHSD.Text = dateTime;
+						labelHSD.Text = string.Format(StringTable.ReadString(12467), _info.X509.NotAfter.ToString("dd/MM/yyyy"));
 						labelHSD.BackColor = Color.Yellow;
 						return;
 					}
@@ -306,7 +305,7 @@ namespace PdfSigning
 					var info = new CertInfo(cert);
 					if ((info.KeyUsages & X509KeyUsageFlags.NonRepudiation) != 0)
 					{
-						var index0 = cbCerts.Items.Add(info);
+						cbCerts.Items.Add(info);
 					}
 				}
 				catch (Exception ex)
@@ -324,7 +323,7 @@ namespace PdfSigning
 			{
 				if (signProfile.ProfileType == SignatureProfile.PROFILE_TYPE_TO_CHUC)
 				{
-					var index0 = cbTypeSignature.Items.Add(signProfile);
+					cbTypeSignature.Items.Add(signProfile);
 				}
 			}
 		}
@@ -590,8 +589,7 @@ namespace PdfSigning
 			}
 			if (e.UserState != null)
 			{
-				var message = (string) e.UserState;
-				toolStripStatusLabel1.Text = message;
+				toolStripStatusLabel1.Text = (string) e.UserState;
 				Application.DoEvents();
 			}
 		}
@@ -956,8 +954,8 @@ namespace PdfSigning
 						pdfSigner.Standard = iText.Signatures.PdfSigner.CryptoStandard.CMS;
 					}
 					var fontSize = dateProfile.FontSize == 0 ? 13 : dateProfile.FontSize;
-					var width = (int) PdfTextFinder.GetTextWidth((float) fontSize, value);
-					var height = (int) PdfTextFinder.GetLineHeight((float) fontSize, value);
+					var width = (int) PdfTextFinder.GetTextWidth(fontSize, value);
+					var height = (int) PdfTextFinder.GetLineHeight(fontSize, value);
 					var offset = dateProfile.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / dateProfile.FontSize);
 					pdfSigner.Sign(match.Page, (int) (location.X + location.Width + 2f), (int) location.Y - offset - 1,
 						width + 10, height + 6, ITSA, null);
