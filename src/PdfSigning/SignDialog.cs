@@ -34,7 +34,7 @@ namespace PdfSigning
         private int pnW;
 
         private DateTime dateF;
-        private string fileOut;
+        private string fileIn;
         private string tmpFileOut;
 
         private string errMsg;
@@ -43,8 +43,8 @@ namespace PdfSigning
 
         public string PdfPath
         {
-            get { return fileOut; }
-            set { fileOut = value; }
+            get { return fileIn; }
+            set { fileIn = value; }
         }
 
         public string TempPath
@@ -83,7 +83,7 @@ namespace PdfSigning
             wkrSign.WorkerReportsProgress = true;
             wkrSign.WorkerSupportsCancellation = true;
 
-            this.fileOut = fileIn;
+            this.fileIn = fileIn;
 
             toolTip1.SetToolTip(pctBoxStatus, StringTable.ReadString(14201));
             toolTip1.ToolTipIcon = ToolTipIcon.Warning;
@@ -288,30 +288,30 @@ namespace PdfSigning
 
             foreach (var spitem in cfg.PdfSignerProfiles)
             {
-                if (spitem.ProfileType == 2)
+                if (spitem.ProfileType == SignatureProfile.PROFILE_TYPE_NGAY_CV_DI)
                 {
                     cboMode.Items.Add(spitem);
                 }
             }
         }
 
-        private void SetFrmSize(CertInfo cert, SignatureProfile si)
+        private void ShowPreview(CertInfo cert, SignatureProfile si)
         {
-            if (si.Mode == 0)
+            if (si.Mode == LayoutMode.OnlyText)
             {
                 label1.Visible = true;
                 label1.Dock = DockStyle.Fill;
 
                 pctBox.Visible = false;
             }
-            else if (si.Mode == 1)
+            else if (si.Mode == LayoutMode.OnlyImage)
             {
                 label1.Visible = false;
 
                 pctBox.Visible = true;
                 pctBox.Dock = DockStyle.Fill;
             }
-            else if (si.Mode == 2)
+            else if (si.Mode == LayoutMode.LeftImage)
             {
                 label1.Visible = true;
                 label1.Dock = DockStyle.None;
@@ -326,7 +326,7 @@ namespace PdfSigning
 
             }
 
-            if (si.Mode != 1)
+            if (si.Mode != LayoutMode.OnlyImage)
             {
                 float psize = 5;
 
@@ -346,12 +346,12 @@ namespace PdfSigning
 
                 switch (si.ProfileType)
                 {
-                    case 1:
+                    case SignatureProfile.PROFILE_TYPE_SO_CV_DI:
                         sb.Append(StringTable.ReadString(19244));
                         psize = 14;
                         label1.Font = new Font(StringTable.ReadString(5704), psize, FontStyle.Regular, GraphicsUnit.Pixel);
                         break;
-                    case 2:
+                    case SignatureProfile.PROFILE_TYPE_NGAY_CV_DI:
                         sb.Append(DateTime.Now.ToString(StringTable.ReadString(19267)));
                         psize = 14;
                         label1.Font = new Font(StringTable.ReadString(5704), psize, FontStyle.Italic, GraphicsUnit.Pixel);
@@ -411,7 +411,7 @@ namespace PdfSigning
                 label1.Text = sb.ToString();
             }
 
-            if (si.Mode != 0)
+            if (si.Mode != LayoutMode.OnlyText)
             {
                 if (!String.IsNullOrEmpty(si.Image))
                 {
@@ -449,7 +449,7 @@ namespace PdfSigning
             {
                 SignatureProfile si = cboMode.SelectedItem as SignatureProfile;
 
-                SetFrmSize(cert, si);
+                ShowPreview(cert, si);
             }
             catch { }
         }
@@ -478,7 +478,7 @@ namespace PdfSigning
                 if (cboMode.SelectedItem is SignatureProfile)
                 {
                     SignatureProfile si = cboMode.SelectedItem as SignatureProfile;
-                    SetFrmSize(cert, si);
+                    ShowPreview(cert, si);
                 }
             }
         }
@@ -567,7 +567,7 @@ namespace PdfSigning
         {
             try
             {
-                string fIn = fileOut;
+                string fIn = fileIn;
                 tmpFileOut = Path.GetTempFileName();
                 Sign(fIn, tmpFileOut, (string)e.Argument);
                 wkrSign.ReportProgress(100);
