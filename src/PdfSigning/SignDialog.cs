@@ -185,8 +185,7 @@ namespace PdfSigning
                     hasCert = true;
                     if ((cert.X509.NotAfter - DateTime.Now).TotalDays <= 60)
                     {
-                        String strTmp = String.Format(StringTable.ReadString(12467), cert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
-                        lbMsgCert.Text = strTmp;
+                        lbMsgCert.Text = String.Format(StringTable.ReadString(12467), cert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
                         lbMsgCert.BackColor = Color.Yellow;
                     }
                     return;
@@ -266,11 +265,11 @@ namespace PdfSigning
                 X509Certificate2 cert = enumerator.Current;
                 try
                 {
-                    CertInfo cer1 = new CertInfo(cert);
-                    if ((cer1.KeyUsages & X509KeyUsageFlags.NonRepudiation) != 0)
+                    CertInfo info = new CertInfo(cert);
+                    if ((info.KeyUsages & X509KeyUsageFlags.NonRepudiation) != 0)
                     {
 
-                        cboCert.Items.Add(cer1);
+                        cboCert.Items.Add(info);
                     }
                 }
                 catch (System.Exception ex)
@@ -557,13 +556,12 @@ namespace PdfSigning
             }
             else if (e.UserState != null)
             {
-                string txt = (string)e.UserState;
-                txtNote.Text = txt;
+                txtNote.Text = (string)e.UserState;
                 Application.DoEvents();
             }
         }
 
-        private void SignWorker_DoWork(object ssender, DoWorkEventArgs e)
+        private void SignWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             try
             {
