@@ -233,10 +233,8 @@ namespace PdfSigning
 
                     if (((selectedCert.X509.NotAfter - DateTime.Now).TotalDays) <= 60)
                     {
-                        string expiryText;
-                        expiryText = string.Format(StringTable.ReadString(12467),
+                        expiryLabel.Text = string.Format(StringTable.ReadString(12467),
                                selectedCert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
-                        expiryLabel.Text = expiryText;
                         expiryLabel.BackColor = System.Drawing.Color.Yellow;
                     }
 
@@ -329,7 +327,7 @@ namespace PdfSigning
                 try
                 {
                     CertInfo certInfo = new CertInfo(certificate);
-                    if ((long)(certInfo.KeyUsages & X509KeyUsageFlags.NonRepudiation) != 0)
+                    if ((certInfo.KeyUsages & X509KeyUsageFlags.NonRepudiation) != 0)
                     {
 
 
@@ -644,9 +642,8 @@ namespace PdfSigning
 
                 
                 signWorker.ReportProgress(10, StringTable.ReadString(19423));
-                string source = inputPath;
                 tempPath = Path.GetTempFileName();
-                SignPdf(source, tempPath, signatureText);
+                SignPdf(inputPath, tempPath, signatureText);
                 signWorker.ReportProgress(100);
             }
             catch (Exception ex)
