@@ -333,7 +333,7 @@ namespace PdfSigning
 
 
 
-                        int num = certComboBox.Items.Add(certInfo);
+                        int index = certComboBox.Items.Add(certInfo);
                     }
                 }
                 catch (Exception ec)
@@ -354,7 +354,7 @@ namespace PdfSigning
             {
                 if (profile.ProfileType == 1)
                 {
-                    int num = profileComboBox.Items.Add(profile);
+                    int index = profileComboBox.Items.Add(profile);
                 }
             }
         }
@@ -680,15 +680,15 @@ namespace PdfSigning
 
                 int x = ( positionX-16);
                 int y = ( positionY - 8);
-                int lx = (int)PdfTextFinder.GetTextWidth(Math.Max(14, signatureProfile.FontSize), signatureText);
-                int ly = (int)PdfTextFinder.GetLineHeight(Math.Max(14, signatureProfile.FontSize), signatureText);
+                int textWidth = (int)PdfTextFinder.GetTextWidth(Math.Max(14, signatureProfile.FontSize), signatureText);
+                int lineHeight = (int)PdfTextFinder.GetLineHeight(Math.Max(14, signatureProfile.FontSize), signatureText);
                 iText.Signatures.TSAClientBouncyCastle tsaclient = null;
                 if (cryptoConfig.UsedTsa)
                 {
                     tsaclient = new iText.Signatures.TSAClientBouncyCastle( cryptoConfig.TsaAddress, null, null, 4096, StringTable.ReadString(12967));
 
                 }
-                signer.Sign(pageNumber, x, y, (lx + 5), (ly + 5), tsaclient, null);
+                signer.Sign(pageNumber, x, y, (textWidth + 5), (lineHeight + 5), tsaclient, null);
 
 
             }
