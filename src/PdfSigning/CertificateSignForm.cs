@@ -139,35 +139,35 @@ namespace PdfSigning
                             if (certInfo == null)
                                    throw new Exception(StringTable.ReadString(11560));
 
-                            int ret = new CertChecker(new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(certInfo.X509.RawData), DateTime.Now, true, true)
+                            int status = new CertChecker(new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(certInfo.X509.RawData), DateTime.Now, true, true)
                             {
                                    OnlineCheckingAllowed = cryptoConfig.AllowedOnlineCheckingCert,
                                    OCSPCheckingAllowed = cryptoConfig.AllowedOCSPForCheckingSigningCert,
                                    CrlURLs = cryptoConfig.AdditionalCrls
                             }.Verify();
-                            switch (ret)
+                            switch ((CertChecker.Status)status)
                             {
-                                   case 8:
+                                   case CertChecker.Status.CertificateUnValid:
                                           throw new Exception(StringTable.ReadString(11623));
-                                   case 1:
+                                   case CertChecker.Status.ChainBuildingError:
                                           throw new Exception(StringTable.ReadString(11676));
-                                   case 2:
+                                   case CertChecker.Status.InvalidInput:
                                           throw new Exception(StringTable.ReadString(11739));
-                                   case 6:
+                                   case CertChecker.Status.InvalidSignatureByCA:
                                           throw new Exception(StringTable.ReadString(11798));
-                                   case 9:
+                                   case CertChecker.Status.NoOCSPURL:
                                           throw new Exception(StringTable.ReadString(11875));
-                                   case 3:
+                                   case CertChecker.Status.NoRevocationURL:
                                           throw new Exception(StringTable.ReadString(11934));
-                                   case 10:
+                                   case CertChecker.Status.OtherError:
                                           throw new Exception(StringTable.ReadString(12001));
-                                   case 5:
+                                   case CertChecker.Status.Revoked:
                                           throw new Exception(StringTable.ReadString(12076));
-                                   case 11:
+                                   case CertChecker.Status.UnableToCheckRevocation:
                                           throw new Exception(StringTable.ReadString(12210));
-                                   case 4:
+                                   case CertChecker.Status.Valid:
                                           throw new Exception(StringTable.ReadString(12281));
-                                   case 7:
+                                   case CertChecker.Status.Ok:
                                           backgroundWorkerInit.ReportProgress(100, StringTable.ReadString(12334));
                                           break;
                                    default:
