@@ -201,10 +201,7 @@ namespace PdfSigning
                                    if ((certInfo.X509.NotAfter - System.DateTime.Now).TotalDays <= 60.0)
                                    {
                                           string text = StringTable.ReadString(12467);
-                                          string s1 = text;
-                                          DateTime dt = certInfo.X509.NotAfter;
-                                          string s = string.Format(s1, dt.ToString(StringTable.ReadString(12590)));
-                                          lblMsgToast.Text = s;
+                                          lblMsgToast.Text = string.Format(text, certInfo.X509.NotAfter.ToString(StringTable.ReadString(12590)));
                                           lblMsgToast.BackColor = System.Drawing.Color.Yellow;
                                    }
                             }
@@ -382,8 +379,7 @@ namespace PdfSigning
                      }
                      else if (e.UserState != null)
                      {
-                            string status = (string)e.UserState;
-                            toolStripStatusLabel1.Text = status;
+                            toolStripStatusLabel1.Text = (string)e.UserState;
                             Application.DoEvents();
                      }
               }
@@ -393,11 +389,10 @@ namespace PdfSigning
                      try
                      {
                             backgroundWork.ReportProgress(10, StringTable.ReadString(12813));
-                            string csource = inputPath;
 
                             tempOutputPath = Path.GetTempFileName();
                             // Sign Local
-                            SignPdfLocal(csource, tempOutputPath);
+                            SignPdfLocal(inputPath, tempOutputPath);
                             backgroundWork.ReportProgress(100);
                      }
                      catch (Exception ex)
