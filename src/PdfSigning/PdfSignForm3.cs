@@ -177,8 +177,7 @@ namespace PdfSigning
                     enableSignClick = true;
                     if ((selectedCert.X509.NotAfter - DateTime.Now).TotalDays <= 60)
                     {
-                        string reason = string.Format(StringTable.ReadString(12467), selectedCert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
-                        lblInfoCertStatus.Text = reason;
+                        lblInfoCertStatus.Text = string.Format(StringTable.ReadString(12467), selectedCert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
                         lblInfoCertStatus.BackColor = System.Drawing.Color.Yellow;
                     }
                 }
@@ -372,7 +371,7 @@ namespace PdfSigning
                 VELTARACrypto.PdfSigner signer = new VELTARACrypto.PdfSigner(inputFile, outputFile, selectedCert.X509);
                 Rectangle pageSize = signer.GetPageSize(1);
                 signer.Reason = String.Format(StringTable.ReadString(17526), txtContentReason.Text.Trim(), selectedCert.CommonName);
-                signer.Location = (string)selectedCert.Location;
+                signer.Location = selectedCert.Location;
                 signer.Contact = SignHelper.ResourceTextFour;
                 signer.RenderingMode = PdfSignatureAppearance.RenderingMode.DESCRIPTION;
                 signer.SignatureDescription = String.Format(StringTable.ReadString(17589), currentTime, reasonStr);
