@@ -355,26 +355,26 @@ namespace PdfSigning
                 {
                     throw new Exception(StringTable.ReadString(16325));
                 }
-                string currentTime = StringTable.ReadString(17517) + txtContentReason.Text.Trim();
-                string reasonStr = StringTable.ReadString(6033) + DateTime.Now.ToString(StringTable.ReadString(15951));
-                float length = 0;
-                float heigth = 0;
-                if (reasonStr.Length > currentTime.Length)
+                string numberLine = StringTable.ReadString(17517) + txtContentReason.Text.Trim();
+                string timeLine = StringTable.ReadString(6033) + DateTime.Now.ToString(StringTable.ReadString(15951));
+                float width = 0;
+                float height = 0;
+                if (timeLine.Length > numberLine.Length)
                 {
-                    length = PdfTextFinder.GetTextWidth(10, reasonStr);
+                    width = PdfTextFinder.GetTextWidth(10, timeLine);
                 }
                 else
                 {
-                    length = PdfTextFinder.GetTextWidth(10, currentTime);
+                    width = PdfTextFinder.GetTextWidth(10, numberLine);
                 }
-                heigth = PdfTextFinder.GetLineHeight(10, reasonStr) * 2;
+                height = PdfTextFinder.GetLineHeight(10, timeLine) * 2;
                 VELTARACrypto.PdfSigner signer = new VELTARACrypto.PdfSigner(inputFile, outputFile, selectedCert.X509);
                 Rectangle pageSize = signer.GetPageSize(1);
                 signer.Reason = String.Format(StringTable.ReadString(17526), txtContentReason.Text.Trim(), selectedCert.CommonName);
                 signer.Location = selectedCert.Location;
                 signer.Contact = SignHelper.ResourceTextFour;
                 signer.RenderingMode = PdfSignatureAppearance.RenderingMode.DESCRIPTION;
-                signer.SignatureDescription = String.Format(StringTable.ReadString(17589), currentTime, reasonStr);
+                signer.SignatureDescription = String.Format(StringTable.ReadString(17589), numberLine, timeLine);
                 signer.DescriptionFontSize = 10;
                 signer.RSAPSSMode = cryptoConfig.IsPSS;
                 iText.Signatures.TSAClientBouncyCastle TSAClient = null;
@@ -392,9 +392,9 @@ namespace PdfSigning
                     signer.Standard = iText.Signatures.PdfSigner.CryptoStandard.CMS;
                 }
                 float xPoint = 0; float yPoint = 0;
-                xPoint = pageSize.GetWidth() - length - 10;
-                yPoint = pageSize.GetHeight() - heigth - 15;
-                signer.Sign(1, (int)xPoint, (int)yPoint, (int)length + 10, (int)heigth + 10, TSAClient, null);
+                xPoint = pageSize.GetWidth() - width - 10;
+                yPoint = pageSize.GetHeight() - height - 15;
+                signer.Sign(1, (int)xPoint, (int)yPoint, (int)width + 10, (int)height + 10, TSAClient, null);
                 try
                 {
                     System.IO.File.Copy(tempFiles[tempFiles.Count - 1], txtOutputFilePath.Text, true);
