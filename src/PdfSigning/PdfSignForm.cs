@@ -120,65 +120,55 @@ namespace PdfSigning
                 {
                     throw new Exception(StringTable.ReadString(11560));
                 }
-                int num = new VELTARACrypto.CertChecker(new X509CertificateParser().ReadCertificate(_selectedCert.X509.RawData), DateTime.Now, onlineCheckingAllowed: true, checkOCSP: true)
+                int status = new VELTARACrypto.CertChecker(new X509CertificateParser().ReadCertificate(_selectedCert.X509.RawData), DateTime.Now, onlineCheckingAllowed: true, checkOCSP: true)
                 {
                     OnlineCheckingAllowed = _config.AllowedOnlineCheckingCert,
                     OCSPCheckingAllowed = _config.AllowedOCSPForCheckingSigningCert,
                     CrlURLs = _config.AdditionalCrls
                 }.Verify();
-                switch (num)
+                switch ((CertChecker.Status)status)
                 {
-                    case 8:
+                    case CertChecker.Status.CertificateUnValid:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(11623));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(11623));
                         }
-                    case 1:
+                    case CertChecker.Status.ChainBuildingError:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(11676));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(11676));
                         }
-                    case 2:
+                    case CertChecker.Status.InvalidInput:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(11739));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(11739));
                         }
-                    case 6:
+                    case CertChecker.Status.InvalidSignatureByCA:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(11798));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(11798));
                         }
-                    case 9:
+                    case CertChecker.Status.NoOCSPURL:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(11875));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(11875));
                         }
-                    case 3:
+                    case CertChecker.Status.NoRevocationURL:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(11934));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(11934));
                         }
-                    case 10:
+                    case CertChecker.Status.OtherError:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(12001));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(12001));
                         }
-                    case 5:
+                    case CertChecker.Status.Revoked:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(12076));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(12076));
                         }
-                    case 11:
+                    case CertChecker.Status.UnableToCheckRevocation:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(12210));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(12210));
                         }
-                    case 4:
+                    case CertChecker.Status.Valid:
                         {
-                            Exception ex = new Exception(StringTable.ReadString(12281));
-                            throw ex;
+                            throw new Exception(StringTable.ReadString(12281));
                         }
-                    case 7:
+                    case CertChecker.Status.Ok:
                         _certCheckWorker.ReportProgress(100, StringTable.ReadString(12334));
                         break;
                     default:
@@ -186,9 +176,9 @@ namespace PdfSigning
                         break;
                 }
             }
-            catch (Exception state)
+            catch (Exception ex)
             {
-                _certCheckWorker.ReportProgress(100, state);
+                _certCheckWorker.ReportProgress(100, ex);
             }
         }
 
