@@ -199,19 +199,17 @@ namespace PdfSigning
                     _certValid = true;
                     if ((_selectedCert.X509.NotAfter - DateTime.Now).TotalDays <= 60.0)
                     {
-                        string text = StringTable.ReadString(12467);
-                        string text2 = string.Format(text, _selectedCert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
-                        labelExpiryWarning.Text = text2;
+                        labelExpiryWarning.Text = string.Format(StringTable.ReadString(12467), _selectedCert.X509.NotAfter.ToString(StringTable.ReadString(12590)));
                         labelExpiryWarning.BackColor = Color.Yellow;
                     }
                     return;
                 }
-                if (e.UserState is string text3)
+                if (e.UserState is string message)
                 {
-                    toolTip.SetToolTip(this.pictureCertStatus, text3);
+                    toolTip.SetToolTip(this.pictureCertStatus, message);
                     toolTip.ToolTipIcon = ToolTipIcon.Info;
                     buttonSign.Enabled = true;
-                    statusLabel.Text = text3;
+                    statusLabel.Text = message;
                     pictureCertStatus.Image = Resources2.Ok16;
                     buttonSign.Enabled = true;
                     _certValid = true;
@@ -434,8 +432,7 @@ namespace PdfSigning
             StartCertCheck();
             try
             {
-                SignatureProfile profile = comboProfiles.SelectedItem as SignatureProfile;
-                UpdatePreview(_selectedCert, profile);
+                UpdatePreview(_selectedCert, comboProfiles.SelectedItem as SignatureProfile);
             }
             catch
             {
@@ -457,8 +454,7 @@ namespace PdfSigning
         {
             if (comboProfiles.SelectedItem != null && comboProfiles.SelectedItem is SignatureProfile)
             {
-                SignatureProfile profile = comboProfiles.SelectedItem as SignatureProfile;
-                UpdatePreview(_selectedCert, profile);
+                UpdatePreview(_selectedCert, comboProfiles.SelectedItem as SignatureProfile);
             }
         }
         private void Form_Shown(object sender, EventArgs e)
@@ -476,7 +472,7 @@ namespace PdfSigning
             {
                 comboCertificates.SelectedIndex = 0;
             }
-            bool flag = this.Focus();
+            bool focused = this.Focus();
             base.TopMost = false;
         }
         private void StartSigning()
@@ -527,8 +523,7 @@ namespace PdfSigning
             }
             if (e.UserState != null)
             {
-                string text = (string)e.UserState;
-                statusLabel.Text = text;
+                statusLabel.Text = (string)e.UserState;
                 Application.DoEvents();
             }
         }
