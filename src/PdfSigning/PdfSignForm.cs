@@ -284,7 +284,7 @@ namespace PdfSigning
                 while (enumerator.MoveNext())
                 {
                     SignatureProfile current = enumerator.Current;
-                    if (current.ProfileType == 4)
+                    if (current.ProfileType == SignatureProfile.PROFILE_TYPE_TO_CHUC)
                     {
                         int index = comboProfiles.Items.Add(current);
                     }
@@ -294,19 +294,19 @@ namespace PdfSigning
 
         private void UpdatePreview(CertInfo cert, SignatureProfile profile)
         {
-            if (profile.Mode == 0)
+            if (profile.Mode == LayoutMode.OnlyText)
             {
                 labelSignatureText.Visible = true;
                 labelSignatureText.Dock = DockStyle.Fill;
                 pictureSignatureImage.Visible = false;
             }
-            else if (profile.Mode == 1)
+            else if (profile.Mode == LayoutMode.OnlyImage)
             {
                 labelSignatureText.Visible = false;
                 pictureSignatureImage.Visible = true;
                 pictureSignatureImage.Dock = DockStyle.Fill;
             }
-            else if (profile.Mode == 2)
+            else if (profile.Mode == LayoutMode.LeftImage)
             {
                 labelSignatureText.Visible = true;
                 labelSignatureText.Dock = DockStyle.None;
@@ -317,9 +317,9 @@ namespace PdfSigning
                 pictureSignatureImage.Location = new Point(1, 2);
                 pictureSignatureImage.Size = new Size(118, 100);
             }
-            if (profile.Mode != 1)
+            if (profile.Mode != LayoutMode.OnlyImage)
             {
-                float num = 5f;
+                float fontSize = 5f;
                 byte[] setFont = Resources2.times;
                 string email;
                 string organization;
@@ -337,15 +337,15 @@ namespace PdfSigning
                 StringBuilder stringBuilder = new StringBuilder();
                 switch (profile.ProfileType)
                 {
-                    case 1:
+                    case SignatureProfile.PROFILE_TYPE_SO_CV_DI:
                         stringBuilder.Append(StringTable.ReadString(19244));
-                        num = 14f;
-                        labelSignatureText.Font = new Font(StringTable.ReadString(5704), num, FontStyle.Regular, GraphicsUnit.Pixel);
+                        fontSize = 14f;
+                        labelSignatureText.Font = new Font(StringTable.ReadString(5704), fontSize, FontStyle.Regular, GraphicsUnit.Pixel);
                         break;
-                    case 2:
+                    case SignatureProfile.PROFILE_TYPE_NGAY_CV_DI:
                         _ = stringBuilder.Append(DateTime.Now.ToString(StringTable.ReadString(19267)));
-                        num = 14f;
-                        labelSignatureText.Font = new Font(StringTable.ReadString(5704), num, FontStyle.Italic, GraphicsUnit.Pixel);
+                        fontSize = 14f;
+                        labelSignatureText.Font = new Font(StringTable.ReadString(5704), fontSize, FontStyle.Italic, GraphicsUnit.Pixel);
                         break;
                     default:
                         if (profile.ShowLabel)
@@ -387,14 +387,14 @@ namespace PdfSigning
                                 _ = stringBuilder.Append(DateTime.Now.ToString(StringTable.ReadString(19376), CultureInfo.CreateSpecificCulture(StringTable.ReadString(19365))));
                             }
                         }
-                        num = 8f;
-                        labelSignatureText.Font = new Font(StringTable.ReadString(5704), num + 1f, FontStyle.Regular, GraphicsUnit.Pixel);
+                        fontSize = 8f;
+                        labelSignatureText.Font = new Font(StringTable.ReadString(5704), fontSize + 1f, FontStyle.Regular, GraphicsUnit.Pixel);
                         labelSignatureText.TextAlign = ContentAlignment.TopLeft;
                         break;
                 }
                 labelSignatureText.Text = stringBuilder.ToString();
             }
-            if (profile.Mode != 0)
+            if (profile.Mode != LayoutMode.OnlyText)
             {
                 if (!string.IsNullOrEmpty(profile.Image))
                 {
@@ -574,10 +574,10 @@ namespace PdfSigning
                 pdfSigner.SignatureDescription = VELTARACrypto.PdfSigner.GetDefaultDescription(_selectedCert.X509, _profile.ShowLabel, _profile.ShowEmail, _profile.ShowOrg, _profile.ShowDate);
                 switch (_profile.Mode)
                 {
-                    case 0:
+                    case LayoutMode.OnlyText:
                         pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.DESCRIPTION;
                         break;
-                    case 1:
+                    case LayoutMode.OnlyImage:
                         pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.GRAPHIC;
                         pdfSigner.SignatureImage = VELTARA.Config.CryptoConfig.BitmapToImage(bitmap);
                         break;
