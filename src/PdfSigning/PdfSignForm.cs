@@ -550,13 +550,13 @@ namespace PdfSigning
             Bitmap bitmap = null;
             try
             {
-                string text = Path.GetTempFileName();
-                _tempFiles.Add(text);
-                Bitmap bitmap2 = null;
+                string imagePath = Path.GetTempFileName();
+                _tempFiles.Add(imagePath);
+                Bitmap decodedImage = null;
                 try
                 {
-                    bitmap2 = VELTARA.Config.CryptoConfig.Base64ToBitmap(_profile.Image);
-                    bitmap2.Save(text);
+                    decodedImage = VELTARA.Config.CryptoConfig.Base64ToBitmap(_profile.Image);
+                    decodedImage.Save(imagePath);
                 }
                 catch
                 {
@@ -564,9 +564,9 @@ namespace PdfSigning
                 }
                 finally
                 {
-                    bitmap2?.Dispose();
+                    decodedImage?.Dispose();
                 }
-                bitmap = (Bitmap)Image.FromFile(text);
+                bitmap = (Bitmap)Image.FromFile(imagePath);
                 VELTARACrypto.PdfSigner pdfSigner = new VELTARACrypto.PdfSigner(inputFile, outputFile, _selectedCert.X509);
                 pdfSigner.Reason = string.Format(StringTable.ReadString(12914), _selectedCert.ToString());
                 pdfSigner.Location = _selectedCert.Location;
@@ -601,17 +601,17 @@ namespace PdfSigning
                 {
                     tsaClient = new iText.Signatures.TSAClientBouncyCastle(_config.TsaAddress, null, null, 4096, StringTable.ReadString(12967));
                 }
-                int w = _posX - _profile.SignatureWidth / 2;
-                int h = _posY - _profile.SignatureHeight / 2;
+                int x = _posX - _profile.SignatureWidth / 2;
+                int y = _posY - _profile.SignatureHeight / 2;
                 if (_posX == 0 && _posY == 0)
                 {
                     // Given no point: the profile's page (0 the last) and corner (0 bottom right, 1 bottom left, 2 top right, 3 top left), inside the page.
                     _pageNumber = _profile.Page == 0 ? pdfSigner.GetNumberOfPages() : _profile.Page;
                     iText.Kernel.Geom.Rectangle pageSize = pdfSigner.GetPageSize(_pageNumber);
-                    w = _profile.DefaultPosition % 2 == 0 ? (int)pageSize.GetWidth() - _profile.SignatureWidth - 10 : 10;
-                    h = _profile.DefaultPosition < 2 ? 15 : (int)pageSize.GetHeight() - _profile.SignatureHeight - 15;
+                    x = _profile.DefaultPosition % 2 == 0 ? (int)pageSize.GetWidth() - _profile.SignatureWidth - 10 : 10;
+                    y = _profile.DefaultPosition < 2 ? 15 : (int)pageSize.GetHeight() - _profile.SignatureHeight - 15;
                 }
-                pdfSigner.Sign(_pageNumber, w, h, _profile.SignatureWidth, _profile.SignatureHeight, tsaClient, null);
+                pdfSigner.Sign(_pageNumber, x, y, _profile.SignatureWidth, _profile.SignatureHeight, tsaClient, null);
             }
             catch (Exception innerException)
             {
