@@ -30,7 +30,7 @@ namespace PdfSigning
 
         private int _posY;
 
-        private int _extraArgument;
+        private int _rotation;
 
         private string _inputPath;
 
@@ -87,7 +87,7 @@ namespace PdfSigning
         private PictureBox pictureLogo;
 
         private Label labelExpiryWarning;
-        public PdfSignForm(string inputPath, int page = 1, int x = 0, int y = 0, int extraArgument = 0)
+        public PdfSignForm(string inputPath, int page = 1, int x = 0, int y = 0, int rotation = 0)
         {
             this.SetStyle(ControlStyles.SupportsTransparentBackColor, value: true);
             InitializeComponent();
@@ -103,7 +103,7 @@ namespace PdfSigning
             _pageNumber = page;
             _posX = x;
             _posY = y;
-            _extraArgument = extraArgument;
+            _rotation = rotation;
             base.Text = SignHelper.ResourceTextTwo;
         }
         private void CertCheckWorker_DoWork(object sender, DoWorkEventArgs e)
