@@ -30,7 +30,7 @@ namespace PdfSigning
 
 		private int signatureCenterY;
 
-		private int extraValue;
+		private int rotation;
 
 		private string pdfPath;
 
@@ -86,7 +86,7 @@ namespace PdfSigning
 
 		private int pageNumber = 1;
 
-		public SignatureForm(string pdfPath, int pageNumber = 1, int signatureCenterX = 0, int signatureCenterY = 0, int extraValue = 0)
+		public SignatureForm(string pdfPath, int pageNumber = 1, int signatureCenterX = 0, int signatureCenterY = 0, int rotation = 0)
 		{
 			this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 			this.InitializeComponent();
@@ -102,7 +102,7 @@ namespace PdfSigning
 			this.pageNumber = pageNumber;
 			this.signatureCenterX = signatureCenterX;
 			this.signatureCenterY = signatureCenterY;
-			this.extraValue = extraValue;
+			this.rotation = rotation;
 			this.Text = SignHelper.ResourceTextTwo;
 		}
 
@@ -194,9 +194,9 @@ namespace PdfSigning
 					break;
 				}
 			}
-			catch (Exception userState)
+			catch (Exception ex)
 			{
-				this.certCheckWorker.ReportProgress(100, userState);
+				this.certCheckWorker.ReportProgress(100, ex);
 			}
 		}
 
@@ -222,13 +222,13 @@ namespace PdfSigning
 					}
 					return;
 				}
-				string text = e.UserState as string;
-				if (text != null)
+				string message = e.UserState as string;
+				if (message != null)
 				{
-					this.toolTip.SetToolTip(this.certStatusPictureBox, text);
+					this.toolTip.SetToolTip(this.certStatusPictureBox, message);
 					this.toolTip.ToolTipIcon = ToolTipIcon.Info;
 					this.signButton.Enabled = true;
-					this.statusLabel.Text = text;
+					this.statusLabel.Text = message;
 					this.certStatusPictureBox.Image = Resources2.Ok16;
 					this.signButton.Enabled = true;
 					this.certificateValid = true;
@@ -341,53 +341,53 @@ namespace PdfSigning
 			}
 			if (profile.Mode != 1)
 			{
-				float num = 5f;
+				float fontSize = 5f;
 				byte[] times = Resources2.times;
-				string text;
-				string text2;
-				string text3;
+				string signerName;
+				string email;
+				string organization;
 				if (certInfo != null)
 				{
-					text = certInfo.CommonName;
-					text2 = certInfo.Email;
-					text3 = certInfo.O;
+					signerName = certInfo.CommonName;
+					email = certInfo.Email;
+					organization = certInfo.O;
 				}
 				else
 				{
-					text = StringTable.ReadString(5790);
-					text2 = StringTable.ReadString(5882);
-					text3 = StringTable.ReadString(5986);
+					signerName = StringTable.ReadString(5790);
+					email = StringTable.ReadString(5882);
+					organization = StringTable.ReadString(5986);
 				}
 				StringBuilder stringBuilder = new StringBuilder();
 				int profileType = profile.ProfileType;
 				if (profileType == 1)
 				{
 					stringBuilder.Append(StringTable.ReadString(19244));
-					num = 14f;
-					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), num, FontStyle.Regular, GraphicsUnit.Pixel);
+					fontSize = 14f;
+					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), fontSize, FontStyle.Regular, GraphicsUnit.Pixel);
 				}
 				else if (profileType == 2)
 				{
 					stringBuilder.Append(DateTime.Now.ToString(StringTable.ReadString(19267)));
-					num = 14f;
-					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), num, FontStyle.Italic, GraphicsUnit.Pixel);
+					fontSize = 14f;
+					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), fontSize, FontStyle.Italic, GraphicsUnit.Pixel);
 				}
 				else
 				{
 					if (profile.ShowLabel)
 					{
-						stringBuilder.Append(StringTable.ReadString(21026) + text);
-						if (profile.ShowEmail && !string.IsNullOrEmpty(text2))
+						stringBuilder.Append(StringTable.ReadString(21026) + signerName);
+						if (profile.ShowEmail && !string.IsNullOrEmpty(email))
 						{
 							stringBuilder.Append(Environment.NewLine);
 							stringBuilder.Append(StringTable.ReadString(19307));
-							stringBuilder.Append(text2);
+							stringBuilder.Append(email);
 						}
 						if (profile.ShowOrg)
 						{
 							stringBuilder.Append(Environment.NewLine);
 							stringBuilder.Append(StringTable.ReadString(19288));
-							stringBuilder.Append(text3);
+							stringBuilder.Append(organization);
 						}
 						if (profile.ShowDate)
 						{
@@ -398,16 +398,16 @@ namespace PdfSigning
 					}
 					else
 					{
-						stringBuilder.Append(text);
-						if (profile.ShowEmail && !string.IsNullOrEmpty(text2))
+						stringBuilder.Append(signerName);
+						if (profile.ShowEmail && !string.IsNullOrEmpty(email))
 						{
 							stringBuilder.Append(Environment.NewLine);
-							stringBuilder.Append(text2);
+							stringBuilder.Append(email);
 						}
 						if (profile.ShowOrg)
 						{
 							stringBuilder.Append(Environment.NewLine);
-							stringBuilder.Append(text3);
+							stringBuilder.Append(organization);
 						}
 						if (profile.ShowDate)
 						{
@@ -415,8 +415,8 @@ namespace PdfSigning
 							stringBuilder.Append(DateTime.Now.ToString(StringTable.ReadString(19376), CultureInfo.CreateSpecificCulture(StringTable.ReadString(19365))));
 						}
 					}
-					num = 8f;
-					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), num + 1f, FontStyle.Regular, GraphicsUnit.Pixel);
+					fontSize = 8f;
+					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), fontSize + 1f, FontStyle.Regular, GraphicsUnit.Pixel);
 					this.signatureTextLabel.TextAlign = ContentAlignment.TopLeft;
 				}
 				this.signatureTextLabel.Text = stringBuilder.ToString();
@@ -570,9 +570,9 @@ namespace PdfSigning
 			try
 			{
 				this.signWorker.ReportProgress(10, StringTable.ReadString(12813));
-				string text = this.pdfPath;
+				string inputPath = this.pdfPath;
 				this.outputPath = Path.GetTempFileName();
-				this.SignPdf(text, this.outputPath);
+				this.SignPdf(inputPath, this.outputPath);
 				this.signWorker.ReportProgress(100);
 			}
 			catch (Exception exception)
