@@ -157,12 +157,10 @@ namespace PdfSigning
 					throw new Exception(StringTable.ReadString(11560));
 				}
 				X509CertificateParser x509CertificateParser = new X509CertificateParser();
-				DateTime now = DateTime.Now;
-				CertChecker certChecker = new CertChecker(x509CertificateParser.ReadCertificate(this.selectedCert.X509.RawData), now, true, true);
-				CertChecker certChecker2 = certChecker;
-				certChecker2.OnlineCheckingAllowed = this.cryptoConfig.AllowedOnlineCheckingCert;
-				certChecker2.OCSPCheckingAllowed = this.cryptoConfig.AllowedOCSPForCheckingSigningCert;
-				certChecker2.CrlURLs = this.cryptoConfig.AdditionalCrls;
+				CertChecker certChecker = new CertChecker(x509CertificateParser.ReadCertificate(this.selectedCert.X509.RawData), DateTime.Now, true, true);
+				certChecker.OnlineCheckingAllowed = this.cryptoConfig.AllowedOnlineCheckingCert;
+				certChecker.OCSPCheckingAllowed = this.cryptoConfig.AllowedOCSPForCheckingSigningCert;
+				certChecker.CrlURLs = this.cryptoConfig.AdditionalCrls;
 				switch ((CertChecker.Status)certChecker.Verify())
 				{
 				case 0:
@@ -306,7 +304,7 @@ namespace PdfSigning
 				while (enumerator.MoveNext())
 				{
 					SignatureProfile profile = enumerator.Current;
-					if (profile.ProfileType == 3)
+					if (profile.ProfileType == SignatureProfile.PROFILE_TYPE_CA_NHAN)
 					{
 						int index = this.profileComboBox.Items.Add(profile);
 					}
@@ -316,19 +314,19 @@ namespace PdfSigning
 
 		private void ShowSignaturePreview(CertInfo certInfo, SignatureProfile profile)
 		{
-			if (profile.Mode == 0)
+			if (profile.Mode == LayoutMode.OnlyText)
 			{
 				this.signatureTextLabel.Visible = true;
 				this.signatureTextLabel.Dock = DockStyle.Fill;
 				this.signatureImagePictureBox.Visible = false;
 			}
-			else if (profile.Mode == 1)
+			else if (profile.Mode == LayoutMode.OnlyImage)
 			{
 				this.signatureTextLabel.Visible = false;
 				this.signatureImagePictureBox.Visible = true;
 				this.signatureImagePictureBox.Dock = DockStyle.Fill;
 			}
-			else if (profile.Mode == 2)
+			else if (profile.Mode == LayoutMode.LeftImage)
 			{
 				this.signatureTextLabel.Visible = true;
 				this.signatureTextLabel.Dock = DockStyle.None;
@@ -339,7 +337,7 @@ namespace PdfSigning
 				this.signatureImagePictureBox.Location = new Point(1, 2);
 				this.signatureImagePictureBox.Size = new Size(118, 100);
 			}
-			if (profile.Mode != 1)
+			if (profile.Mode != LayoutMode.OnlyImage)
 			{
 				float fontSize = 5f;
 				byte[] times = Resources2.times;
@@ -360,13 +358,13 @@ namespace PdfSigning
 				}
 				StringBuilder stringBuilder = new StringBuilder();
 				int profileType = profile.ProfileType;
-				if (profileType == 1)
+				if (profileType == SignatureProfile.PROFILE_TYPE_SO_CV_DI)
 				{
 					stringBuilder.Append(StringTable.ReadString(19244));
 					fontSize = 14f;
 					this.signatureTextLabel.Font = new Font(StringTable.ReadString(5704), fontSize, FontStyle.Regular, GraphicsUnit.Pixel);
 				}
-				else if (profileType == 2)
+				else if (profileType == SignatureProfile.PROFILE_TYPE_NGAY_CV_DI)
 				{
 					stringBuilder.Append(DateTime.Now.ToString(StringTable.ReadString(19267)));
 					fontSize = 14f;
@@ -421,7 +419,7 @@ namespace PdfSigning
 				}
 				this.signatureTextLabel.Text = stringBuilder.ToString();
 			}
-			if (profile.Mode != 0)
+			if (profile.Mode != LayoutMode.OnlyText)
 			{
 				if (!string.IsNullOrEmpty(profile.Image))
 				{
@@ -559,8 +557,7 @@ namespace PdfSigning
 			}
 			if (e.UserState != null)
 			{
-				string text = (string)e.UserState;
-				this.statusLabel.Text = text;
+				this.statusLabel.Text = (string)e.UserState;
 				Application.DoEvents();
 			}
 		}
@@ -611,12 +608,11 @@ namespace PdfSigning
 				pdfSigner.Reason = string.Format(StringTable.ReadString(12914), this.selectedCert.ToString());
 				pdfSigner.Location = this.selectedCert.Location;
 				pdfSigner.Contact = SignHelper.ResourceTextFour;
-				string signatureDescription = PdfSigner.GetDefaultDescription(this.selectedCert.X509, this.signatureProfile.ShowLabel, this.signatureProfile.ShowEmail, this.signatureProfile.ShowOrg, this.signatureProfile.ShowDate);
-				pdfSigner.SignatureDescription = signatureDescription;
+				pdfSigner.SignatureDescription = PdfSigner.GetDefaultDescription(this.selectedCert.X509, this.signatureProfile.ShowLabel, this.signatureProfile.ShowEmail, this.signatureProfile.ShowOrg, this.signatureProfile.ShowDate);
 				int mode = this.signatureProfile.Mode;
-				if (mode != 0)
+				if (mode != LayoutMode.OnlyText)
 				{
-					if (mode != 1)
+					if (mode != LayoutMode.OnlyImage)
 					{
 						pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.GRAPHIC_AND_DESCRIPTION;
 						pdfSigner.SignatureImage = CryptoConfig.BitmapToImage(bitmap);
@@ -647,7 +643,7 @@ namespace PdfSigning
 				{
 					timestampServerClient = new iText.Signatures.TSAClientBouncyCastle(this.cryptoConfig.TsaAddress, null, null, 4096, StringTable.ReadString(12967));
 				}
-				pdfSigner.Sign(this.pageNumber, signatureX, signatureY, this.signatureProfile.SignatureWidth, this.signatureProfile.SignatureHeight, timestampServerClient, (iText.Signatures.IOcspClient)null);
+				pdfSigner.Sign(this.pageNumber, signatureX, signatureY, this.signatureProfile.SignatureWidth, this.signatureProfile.SignatureHeight, timestampServerClient, null);
 			}
 			catch (Exception ex)
 			{
