@@ -312,21 +312,21 @@ namespace PdfSigning
 
         private void UpdatePreview()
         {
-            string text = StringTable.ReadString(15782);
+            string standardName = StringTable.ReadString(15782);
             if (padesBRadioButton.Checked)
             {
-                text = StringTable.ReadString(15793);
+                standardName = StringTable.ReadString(15793);
             }
             else if (padesLtRadioButton.Checked)
             {
-                text = StringTable.ReadString(15808);
+                standardName = StringTable.ReadString(15808);
             }
-            string text2 = StringTable.ReadString(15827);
+            string signerName = StringTable.ReadString(15827);
             if (selectedCert != null)
             {
-                text2 = selectedCert.CommonName;
+                signerName = selectedCert.CommonName;
             }
-            previewLabel.Text = string.Format(StringTable.ReadString(15896), text, text2, DateTime.Now.ToString(StringTable.ReadString(15951)));
+            previewLabel.Text = string.Format(StringTable.ReadString(15896), standardName, signerName, DateTime.Now.ToString(StringTable.ReadString(15951)));
         }
 
         private void CertComboBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -398,7 +398,7 @@ namespace PdfSigning
                 return;
             }
             signButton.Enabled = false;
-            string text = fileVersions[fileVersions.Count - 1];
+            string sourcePath = fileVersions[fileVersions.Count - 1];
             string tempFileName = Path.GetTempFileName();
             fileVersions.Add(tempFileName);
             tempFiles.Add(tempFileName);
@@ -412,37 +412,37 @@ namespace PdfSigning
                 {
                     throw new Exception(StringTable.ReadString(16325));
                 }
-                string text2 = StringTable.ReadString(15782);
+                string standardName = StringTable.ReadString(15782);
                 if (padesBRadioButton.Checked)
                 {
-                    text2 = StringTable.ReadString(15793);
+                    standardName = StringTable.ReadString(15793);
                 }
                 else if (padesLtRadioButton.Checked)
                 {
-                    text2 = StringTable.ReadString(15808);
+                    standardName = StringTable.ReadString(15808);
                 }
                 string commonName = selectedCert.CommonName;
-                string text3 = StringTable.ReadString(6033) + DateTime.Now.ToString(StringTable.ReadString(15951));
-                string text4 = string.Format(StringTable.ReadString(16396), text2, commonName, text3);
-                float num = 0f;
-                float num2 = 0f;
-                num = PdfTextFinder.GetTextWidth(10f, text4);
-                num2 = PdfTextFinder.GetLineHeight(10f, text3);
-                VELTARACrypto.PdfSigner pdfSigner = new VELTARACrypto.PdfSigner(text, tempFileName, selectedCert.X509);
+                string signingTime = StringTable.ReadString(6033) + DateTime.Now.ToString(StringTable.ReadString(15951));
+                string description = string.Format(StringTable.ReadString(16396), standardName, commonName, signingTime);
+                float textWidth = 0f;
+                float textHeight = 0f;
+                textWidth = PdfTextFinder.GetTextWidth(10f, description);
+                textHeight = PdfTextFinder.GetLineHeight(10f, signingTime);
+                VELTARACrypto.PdfSigner pdfSigner = new VELTARACrypto.PdfSigner(sourcePath, tempFileName, selectedCert.X509);
                 iText.Kernel.Geom.Rectangle pageSize = pdfSigner.GetPageSize(1);
                 pdfSigner.Reason = string.Format(StringTable.ReadString(16423), selectedCert.CommonName);
                 pdfSigner.Location = selectedCert.Location;
                 pdfSigner.Contact = SignHelper.ResourceTextFour;
                 pdfSigner.RenderingMode = PdfSignatureAppearance.RenderingMode.DESCRIPTION;
-                if (num > pageSize.GetWidth() * 2f / 3f)
+                if (textWidth > pageSize.GetWidth() * 2f / 3f)
                 {
-                    pdfSigner.SignatureDescription = string.Format(StringTable.ReadString(16492), text2, commonName, text3);
-                    num = PdfTextFinder.GetTextWidth(10f, string.Format(StringTable.ReadString(16519), text2, commonName));
-                    num2 *= 2f;
+                    pdfSigner.SignatureDescription = string.Format(StringTable.ReadString(16492), standardName, commonName, signingTime);
+                    textWidth = PdfTextFinder.GetTextWidth(10f, string.Format(StringTable.ReadString(16519), standardName, commonName));
+                    textHeight *= 2f;
                 }
                 else
                 {
-                    pdfSigner.SignatureDescription = text4;
+                    pdfSigner.SignatureDescription = description;
                 }
                 pdfSigner.DescriptionFontSize = 10;
                 pdfSigner.RSAPSSMode = cryptoConfig.IsPSS;
@@ -459,11 +459,11 @@ namespace PdfSigning
                 {
                     pdfSigner.Standard = iText.Signatures.PdfSigner.CryptoStandard.CMS;
                 }
-                float num3 = 0f;
-                float num4 = 0f;
-                num3 = pageSize.GetWidth() - num - 10f;
-                num4 = pageSize.GetHeight() - num2 - 15f;
-                pdfSigner.Sign(1, (int)num3, (int)num4, (int)num + 10, (int)num2 + 10, tsaClient, null);
+                float signatureX = 0f;
+                float signatureY = 0f;
+                signatureX = pageSize.GetWidth() - textWidth - 10f;
+                signatureY = pageSize.GetHeight() - textHeight - 15f;
+                pdfSigner.Sign(1, (int)signatureX, (int)signatureY, (int)textWidth + 10, (int)textHeight + 10, tsaClient, null);
                 try
                 {
                     File.Copy(fileVersions[fileVersions.Count - 1], outputPathTextBox.Text, overwrite: true);
