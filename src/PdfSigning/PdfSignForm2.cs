@@ -293,10 +293,10 @@ namespace PdfSigning
             X509Certificate2Enumerator enumerator = x509Store.Certificates.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                X509Certificate2 current = enumerator.Current;
+                X509Certificate2 certificate = enumerator.Current;
                 try
                 {
-                    CertInfo certInfo = new CertInfo(current);
+                    CertInfo certInfo = new CertInfo(certificate);
                     if ((certInfo.KeyUsages & X509KeyUsageFlags.NonRepudiation) != X509KeyUsageFlags.None)
                     {
                         certComboBox.Items.Add(certInfo);
