@@ -137,17 +137,17 @@ namespace ObsaNor.Crypto
             int no2 = cboSigConfiglist.Items.Add(StringTable.ReadString(5065));
         }
 
-        private void onProfileComponentChanged(ConfigKey p, object p_2)
+        private void OnConfigChanged(ConfigKey key, object value)
         {
             if (!_hasCompletedFormInitializing) return;
 
-            if (!_hashConfig.ContainsKey(p))
+            if (!_hashConfig.ContainsKey(key))
             {
-                _hashConfig.Add(p, p_2);
+                _hashConfig.Add(key, value);
             }
             else
             {
-                _hashConfig[p] = p_2;
+                _hashConfig[key] = value;
             }
 
             btnApply.Enabled = true;
@@ -155,7 +155,7 @@ namespace ObsaNor.Crypto
 
         private void chkUseTsa_CheckedChanged(object sender, EventArgs e)
         {
-            onProfileComponentChanged(ConfigKey.UseTsa, chkUseTsa.Checked);
+            OnConfigChanged(ConfigKey.UseTsa, chkUseTsa.Checked);
             grpTsa.Enabled = chkUseTsa.Checked;
             if (chkUseTsa.Checked)
             {
@@ -167,18 +167,18 @@ namespace ObsaNor.Crypto
 
         private void txtTsaAddress_TextChanged(object sender, EventArgs e)
         {
-            onProfileComponentChanged(ConfigKey.TsaAddress, txtTsaAddress.Text.Trim());
+            OnConfigChanged(ConfigKey.TsaAddress, txtTsaAddress.Text.Trim());
             txtTsaAddress.Tag = txtTsaAddress.Text;
         }
 
         private void chkUseCAdES_CheckedChanged(object sender, EventArgs e)
         {
-            onProfileComponentChanged(ConfigKey.UseCades, rdbCAdES.Checked);
+            OnConfigChanged(ConfigKey.UseCades, rdbCAdES.Checked);
         }
 
         private void rdbIsPSS_CheckedChanged(object sender, EventArgs e)
         {
-            onProfileComponentChanged(ConfigKey.IsPSS, chkIsPSS.Checked);
+            OnConfigChanged(ConfigKey.IsPSS, chkIsPSS.Checked);
         }
 
         private void browseImageSignature_Click(object sender, EventArgs e)
@@ -769,7 +769,7 @@ namespace ObsaNor.Crypto
                         valueLog += lstCertificateSaveLocations.Items[i]?.ToString() + StringTable.ReadString(6997);
                     }
 
-                    onProfileComponentChanged(ConfigKey.AdditionalCrls, valueLog);
+                    OnConfigChanged(ConfigKey.AdditionalCrls, valueLog);
                 }
             }
         }
@@ -787,7 +787,7 @@ namespace ObsaNor.Crypto
                 valueLog += lstCertificateSaveLocations.Items[i]?.ToString() + StringTable.ReadString(6997);
             }
 
-            onProfileComponentChanged(ConfigKey.AdditionalCrls, valueLog);
+            OnConfigChanged(ConfigKey.AdditionalCrls, valueLog);
         }
 
         private void cboSigConfiglist_SelectedIndexChanged(object sender, EventArgs e)
@@ -1059,13 +1059,13 @@ namespace ObsaNor.Crypto
 
         private void chkAllowedOnlineCheckingCert_CheckedChanged(object sender, EventArgs e)
         {
-            onProfileComponentChanged(ConfigKey.AllowedOnlineCheckingCert, this.chkAllowedOnlineCheckingCert.Checked);
+            OnConfigChanged(ConfigKey.AllowedOnlineCheckingCert, this.chkAllowedOnlineCheckingCert.Checked);
             groupBox5.Enabled = chkAllowedOnlineCheckingCert.Checked;
         }
 
         private void chkAllowedOCSPForCheckingSigningCert_CheckedChanged(object sender, EventArgs e)
         {
-            onProfileComponentChanged(ConfigKey.AllowedOCSPForCheckingSigningCert,
+            OnConfigChanged(ConfigKey.AllowedOCSPForCheckingSigningCert,
                 chkAllowedOCSPForCheckingSigningCert.Checked);
         }
     }
