@@ -763,13 +763,13 @@ namespace ObsaNor.Crypto
                 {
                     if (lstCertificateSaveLocations.Items.Contains(url)) return;
                     int no = lstCertificateSaveLocations.Items.Add(url);
-                    string valueLog = "";
+                    string additionalCrls = "";
                     for (int i = 0; i < lstCertificateSaveLocations.Items.Count; i++)
                     {
-                        valueLog += lstCertificateSaveLocations.Items[i]?.ToString() + StringTable.ReadString(6997);
+                        additionalCrls += lstCertificateSaveLocations.Items[i]?.ToString() + StringTable.ReadString(6997);
                     }
 
-                    OnConfigChanged(ConfigKey.AdditionalCrls, valueLog);
+                    OnConfigChanged(ConfigKey.AdditionalCrls, additionalCrls);
                 }
             }
         }
@@ -781,13 +781,13 @@ namespace ObsaNor.Crypto
                                 lstCertificateSaveLocations.SelectedItem.ToString(), StringTable.ReadString(7113),
                 MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK) return;
             lstCertificateSaveLocations.Items.RemoveAt(lstCertificateSaveLocations.SelectedIndex);
-            string valueLog = "";
+            string additionalCrls = "";
             for (int i = 0; i < lstCertificateSaveLocations.Items.Count; i++)
             {
-                valueLog += lstCertificateSaveLocations.Items[i]?.ToString() + StringTable.ReadString(6997);
+                additionalCrls += lstCertificateSaveLocations.Items[i]?.ToString() + StringTable.ReadString(6997);
             }
 
-            OnConfigChanged(ConfigKey.AdditionalCrls, valueLog);
+            OnConfigChanged(ConfigKey.AdditionalCrls, additionalCrls);
         }
 
         private void cboSigConfiglist_SelectedIndexChanged(object sender, EventArgs e)
