@@ -280,41 +280,41 @@ namespace ObsaNor.Crypto
             txtAdditionalInfo.Text = "";
         }
 
-        private void refreshText(int timePattern = 0)
+        private void refreshText(int profileType = 0)
         {
             float defaultSize = 5;
-            float maxWidth = 1;
+            float textWidth = 1;
             PdfFont bf = PdfFontFactory.CreateFont(Resources2.times, StringTable.ReadString(5676),
                 PdfFontFactory.EmbeddingStrategy.FORCE_EMBEDDED);
             StringBuilder reasonText = new StringBuilder();
 
 
-            switch (timePattern)
+            switch (profileType)
             {
-                case 1:
+                case SignatureProfile.PROFILE_TYPE_SO_CV_DI:
                     reasonText.Append(StringTable.ReadString(5697));
-                    maxWidth = 1;
+                    textWidth = 1;
                     defaultSize = 4;
 
-                    while (maxWidth < lbPreviewText.Width - 20 && defaultSize < 30)
+                    while (textWidth < lbPreviewText.Width - 20 && defaultSize < 30)
                     {
                         defaultSize += 1f;
-                        maxWidth = bf.GetWidth(reasonText.ToString(), defaultSize);
+                        textWidth = bf.GetWidth(reasonText.ToString(), defaultSize);
                     }
 
                     lbPreviewText.Font = new Font(StringTable.ReadString(5704), defaultSize - 1f, FontStyle.Regular,
                         GraphicsUnit.Pixel);
                     lbPreviewText.Text = reasonText.ToString();
                     return;
-                case 2:
+                case SignatureProfile.PROFILE_TYPE_NGAY_CV_DI:
                     reasonText.Append(DateTime.Now.Day.ToString());
-                    maxWidth = 1;
+                    textWidth = 1;
                     defaultSize = 4;
 
-                    while (maxWidth < lbPreviewText.Width - 5 && defaultSize < 30)
+                    while (textWidth < lbPreviewText.Width - 5 && defaultSize < 30)
                     {
                         defaultSize += 1f;
-                        maxWidth = bf.GetWidth(reasonText.ToString(), defaultSize);
+                        textWidth = bf.GetWidth(reasonText.ToString(), defaultSize);
                     }
 
                     lbPreviewText.Font = new Font(StringTable.ReadString(5704), defaultSize - 1f, FontStyle.Italic,
