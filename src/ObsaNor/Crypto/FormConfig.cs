@@ -376,7 +376,7 @@ namespace ObsaNor.Crypto
             lbPreviewText.Text = reasonText.ToString();
         }
 
-        private void btnLoadSigAppearanceConfig()
+        private void LoadSigAppearanceConfig()
         {
             if (rdbShowImageText.Checked)
             {
@@ -726,7 +726,7 @@ namespace ObsaNor.Crypto
         {
             if (rdbShowText.Checked)
             {
-                btnLoadSigAppearanceConfig();
+                LoadSigAppearanceConfig();
             }
         }
 
@@ -734,7 +734,7 @@ namespace ObsaNor.Crypto
         {
             if (rdbShowImageText.Checked)
             {
-                btnLoadSigAppearanceConfig();
+                LoadSigAppearanceConfig();
             }
         }
 
@@ -742,7 +742,7 @@ namespace ObsaNor.Crypto
         {
             if (rdbShowImage.Checked)
             {
-                btnLoadSigAppearanceConfig();
+                LoadSigAppearanceConfig();
             }
         }
 
