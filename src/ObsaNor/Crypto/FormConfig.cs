@@ -28,7 +28,7 @@ namespace ObsaNor.Crypto
         /// <summary>
         /// Whether the form was opened to show the signature appearances.
         /// </summary>
-        private bool _waitingForFormShownToInitialize;
+        private bool _showSigAppearances;
 
         private CryptoConfig _cryptoConfig;
 
@@ -51,7 +51,7 @@ namespace ObsaNor.Crypto
             InitializeComponent();
             this.Text = SignHelper.ResourceTextTwo;
             _hasCompletedFormInitializing = false;
-            _waitingForFormShownToInitialize = shownSigAppearances;
+            _showSigAppearances = shownSigAppearances;
         }
 
         /// <summary>
