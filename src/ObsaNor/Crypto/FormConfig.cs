@@ -190,8 +190,8 @@ namespace ObsaNor.Crypto
             {
                 try
                 {
-                    FileInfo fileName = new FileInfo(op.FileName);
-                    decimal sizeFile = decimal.Round(((decimal) fileName.Length / 1024 / 1024), 2,
+                    FileInfo fileInfo = new FileInfo(op.FileName);
+                    decimal sizeFile = decimal.Round(((decimal) fileInfo.Length / 1024 / 1024), 2,
                         MidpointRounding.AwayFromZero);
                     if (sizeFile.CompareTo(0.3m) > 0)
                     {
@@ -202,9 +202,7 @@ namespace ObsaNor.Crypto
 
                     using (Image img = Image.FromFile(op.FileName))
                     {
-                        int wImageLogo = img.Width;
-                        int hImageLogo = img.Height;
-                        if (wImageLogo > 512 || hImageLogo > 512)
+                        if (img.Width > 512 || img.Height > 512)
                         {
                             var result0 = MessageBox.Show(StringTable.ReadString(5381), StringTable.ReadString(5340),
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
