@@ -822,7 +822,7 @@ namespace ObsaNor.Crypto
                 {
                     System.Drawing.Image previous = this.pbxPreviewImage.Image;
                     this.pbxPreviewImage.Image =
-                        (System.Drawing.Image) CryptoConfig.Base64ToBitmap(pdfSignerProfile.Image);
+                        CryptoConfig.Base64ToBitmap(pdfSignerProfile.Image);
                     previous?.Dispose();
                 }
                 if (pdfSignerProfile.Page == 0)
