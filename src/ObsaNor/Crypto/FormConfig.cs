@@ -284,81 +284,81 @@ namespace ObsaNor.Crypto
             float textWidth = 1;
             PdfFont bf = PdfFontFactory.CreateFont(Resources2.times, StringTable.ReadString(5676),
                 PdfFontFactory.EmbeddingStrategy.FORCE_EMBEDDED);
-            StringBuilder reasonText = new StringBuilder();
+            StringBuilder previewText = new StringBuilder();
 
 
             switch (profileType)
             {
                 case SignatureProfile.PROFILE_TYPE_SO_CV_DI:
-                    reasonText.Append(StringTable.ReadString(5697));
+                    previewText.Append(StringTable.ReadString(5697));
                     textWidth = 1;
                     defaultSize = 4;
 
                     while (textWidth < lbPreviewText.Width - 20 && defaultSize < 30)
                     {
                         defaultSize += 1f;
-                        textWidth = bf.GetWidth(reasonText.ToString(), defaultSize);
+                        textWidth = bf.GetWidth(previewText.ToString(), defaultSize);
                     }
 
                     lbPreviewText.Font = new Font(StringTable.ReadString(5704), defaultSize - 1f, FontStyle.Regular,
                         GraphicsUnit.Pixel);
-                    lbPreviewText.Text = reasonText.ToString();
+                    lbPreviewText.Text = previewText.ToString();
                     return;
                 case SignatureProfile.PROFILE_TYPE_NGAY_CV_DI:
-                    reasonText.Append(DateTime.Now.Day.ToString());
+                    previewText.Append(DateTime.Now.Day.ToString());
                     textWidth = 1;
                     defaultSize = 4;
 
                     while (textWidth < lbPreviewText.Width - 5 && defaultSize < 30)
                     {
                         defaultSize += 1f;
-                        textWidth = bf.GetWidth(reasonText.ToString(), defaultSize);
+                        textWidth = bf.GetWidth(previewText.ToString(), defaultSize);
                     }
 
                     lbPreviewText.Font = new Font(StringTable.ReadString(5704), defaultSize - 1f, FontStyle.Italic,
                         GraphicsUnit.Pixel);
-                    lbPreviewText.Text = reasonText.ToString();
+                    lbPreviewText.Text = previewText.ToString();
                     return;
             }
 
             if (chkTextShowLabel.Checked)
-                reasonText.Append(StringTable.ReadString(5735));
+                previewText.Append(StringTable.ReadString(5735));
             else
-                reasonText.Append(StringTable.ReadString(5790));
+                previewText.Append(StringTable.ReadString(5790));
 
             if (chkTextShowEmail.Checked)
             {
-                reasonText.Append(Environment.NewLine);
+                previewText.Append(Environment.NewLine);
                 if (chkTextShowLabel.Checked)
-                    reasonText.Append(StringTable.ReadString(5829));
+                    previewText.Append(StringTable.ReadString(5829));
                 else
-                    reasonText.Append(StringTable.ReadString(5882));
+                    previewText.Append(StringTable.ReadString(5882));
             }
 
             if (chkTextShowOrganization.Checked)
             {
-                reasonText.Append(Environment.NewLine);
+                previewText.Append(Environment.NewLine);
                 if (chkTextShowLabel.Checked)
-                    reasonText.Append(StringTable.ReadString(5921));
+                    previewText.Append(StringTable.ReadString(5921));
                 else
-                    reasonText.Append(StringTable.ReadString(5986));
+                    previewText.Append(StringTable.ReadString(5986));
             }
 
             if (chkTextShowTime.Checked)
             {
-                reasonText.Append(Environment.NewLine);
+                previewText.Append(Environment.NewLine);
 
                 if (chkTextShowLabel.Checked)
-                    reasonText.Append(StringTable.ReadString(6033) +
+                    previewText.Append(StringTable.ReadString(6033) +
                                       DateTime.Now.ToString(StringTable.ReadString(6062)));
                 else
-                    reasonText.Append(DateTime.Now.ToString(StringTable.ReadString(6062)));
+                    previewText.Append(DateTime.Now.ToString(StringTable.ReadString(6062)));
             }
 
             while (true)
             {
                 using (var font = new Font(StringTable.ReadString(5704), defaultSize, FontStyle.Bold, GraphicsUnit.Pixel))
-                if (TextRenderer.MeasureText(reasonText.ToString(),
+                if (TextRenderer.MeasureText(previewText.ToString(),
                     font,
                     new Size(lbPreviewText.Width / 2, lbPreviewText.Height - 10),
                     TextFormatFlags.TextBoxControl | TextFormatFlags.WordBreak).Height > lbPreviewText.Height ||
@@ -371,7 +371,7 @@ namespace ObsaNor.Crypto
             lbPreviewText.Font = new Font(StringTable.ReadString(5704), defaultSize + 1f, FontStyle.Regular,
                 GraphicsUnit.Pixel);
 
-            lbPreviewText.Text = reasonText.ToString();
+            lbPreviewText.Text = previewText.ToString();
         }
 
         private void LoadSigAppearanceConfig()
