@@ -193,22 +193,22 @@ namespace ObsaNor.Crypto
                 btnSave.Enabled = false;
 
                 SaveFileDialog dialog = new SaveFileDialog();
-                dialog.Filter = Strings.ResStrings.TmpFileName;
+                dialog.Filter = Strings.ResStrings.PdfFileFilter;
                 dialog.InitialDirectory = System.IO.Path.GetDirectoryName(_fileName);
                 dialog.FileName = string.Format(Strings.ResStrings.SampleSaveFile, System.IO.Path.GetFileNameWithoutExtension(_fileName));
 
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
-                    string fileName = dialog.FileName;
+                    string savePath = dialog.FileName;
 
                     try
                     {
-                        System.IO.File.Copy(_currentFiles[_currentFiles.Count - 1], fileName, true);
+                        System.IO.File.Copy(_currentFiles[_currentFiles.Count - 1], savePath, true);
 
                         _result = new Services.FileSignResult
                         {
                             FileName = _fileName,
-                            FileServer = fileName,
+                            FileServer = savePath,
                             Message = Strings.ResStrings.DoneSave,
                             Status = 0
                         };
@@ -223,7 +223,7 @@ namespace ObsaNor.Crypto
                         {
                             FileName = _fileName,
                             FileServer = "",
-                            Message = string.Format("Lỗi không lưu được tập tin {0} => {1}", fileName, ex.Message),
+                            Message = string.Format("Lỗi không lưu được tập tin {0} => {1}", savePath, ex.Message),
                             Status = 503
                         };
 

@@ -17,7 +17,7 @@ namespace ObsaNor.Strings
 
         public static string PromptSaveFile => StringTable.ReadString(15029);
 
-        public static string TmpFileName => StringTable.ReadString(15124);
+        public static string PdfFileFilter => StringTable.ReadString(15124);
 
         public static string SampleSaveFile => StringTable.ReadString(15179);
 
