@@ -80,7 +80,7 @@ namespace ObsaNor.Crypto
 
         public FormSignIssued(string fileName, string docNum = "", string issuedDate = "")
         {
-            InitializeSingDesignerComponent();
+            InitializeComponent();
             AppBootstrap.LocalizationControl();
             this.Tag = "Ký PDF";
             btnSign.Text = "Ký PDF";
@@ -166,17 +166,17 @@ namespace ObsaNor.Crypto
 
         private void pdfViewerSigner1_SignauAdded(object sender, AddSignatureEventArgs e)
         {
-            btnAddSignature_Click(e.PageIndex, e.Llx, e.Lly, e.Rotation);
+            AddSignature(e.PageIndex, e.Llx, e.Lly, e.Rotation);
         }
 
         private void pdfViewerSigner1_NumberAdded(object sender, AddSignatureEventArgs e)
         {
-            btnAddNumber_Click(e.PageIndex, e.Llx, e.Lly, e.Rotation);
+            AddNumber(e.PageIndex, e.Llx, e.Lly, e.Rotation);
         }
 
         private void pdfViewerSigner1_DateAdded(object sender, AddSignatureEventArgs e)
         {
-            btnAddDate_Click(e.PageIndex, e.Llx, e.Lly, e.Rotation);
+            AddDate(e.PageIndex, e.Llx, e.Lly, e.Rotation);
         }
 
         private void loadFile()
@@ -215,7 +215,7 @@ namespace ObsaNor.Crypto
         /// <summary>
         /// Thêm chữ ký vào vị trí đã chọn trên trang
         /// </summary>
-        private void btnAddSignature_Click(int pageIndex, int llx, int lly, int rotation)
+        private void AddSignature(int pageIndex, int llx, int lly, int rotation)
         {
             PdfSignForm addStampForm = new PdfSignForm(AllFile[AllFile.Count - 1], pageIndex, llx, lly, rotation);
             if (addStampForm.ShowDialog(this) == DialogResult.OK)
@@ -235,7 +235,7 @@ namespace ObsaNor.Crypto
             addStampForm.Dispose();
         }
         
-        private void btnAddNumber_Click(int pageIndex, int llx, int lly, int rotation)
+        private void AddNumber(int pageIndex, int llx, int lly, int rotation)
         {
             CertificateSigningForm addStampForm = new CertificateSigningForm(AllFile[AllFile.Count - 1], txtIssuedNumber.Text.Trim(), pageIndex, llx, lly, rotation);
             if (addStampForm.ShowDialog(this) == DialogResult.OK)
@@ -254,7 +254,7 @@ namespace ObsaNor.Crypto
             }
             addStampForm.Dispose();
         }
-        private void btnAddDate_Click(int pageIndex, int llx, int lly, int rotation)
+        private void AddDate(int pageIndex, int llx, int lly, int rotation)
         {
             SignDialog addStampForm = new SignDialog(AllFile[AllFile.Count - 1], dtp_issued_date_signer.Value, pageIndex, llx, lly, rotation);
             if (addStampForm.ShowDialog(this) == DialogResult.OK)
@@ -479,7 +479,7 @@ namespace ObsaNor.Crypto
             base.Dispose(disposing);
         }
 
-        private void InitializeSingDesignerComponent()
+        private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormSignIssued));
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
