@@ -408,14 +408,14 @@ namespace ObsaNor.Crypto
                     saveDlg.FileName = String.Format("{0}_Signed.pdf", Path.GetFileNameWithoutExtension(pdfFilePath));
                     if (saveDlg.ShowDialog() == DialogResult.OK)
                     {
-                        string server = saveDlg.FileName;
+                        string savePath = saveDlg.FileName;
                         try
                         {
-                            File.Copy(AllFile[AllFile.Count - 1], server, true);
+                            File.Copy(AllFile[AllFile.Count - 1], savePath, true);
                             m_signResult = new FileSignResult()
                             {
                                 FileName = pdfFilePath,
-                                FileServer = server,
+                                FileServer = savePath,
                                 Message = "Đã lưu",
                                 Status = 0,
                                 DocumentNumber = txtIssuedNumber.Text.Trim(),
@@ -427,7 +427,7 @@ namespace ObsaNor.Crypto
                         {
 
                             DialogResult saveMessage = MessageBox.Show("Không thể lưu được tập tin" + ex.Message, SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                            m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = String.Format("Tập tin {0} đã có trên hệ thống<br> {1}", server, ex.Message), Status = 503 };
+                            m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = String.Format("Tập tin {0} đã có trên hệ thống<br> {1}", savePath, ex.Message), Status = 503 };
                             btnSign.Enabled = true;
                         }
                     }
