@@ -35,7 +35,7 @@ namespace ObsaNor.Crypto
 
             _pdfViewer.AllowedOnlineChecking = true;
             _pdfViewer.AdditionalCRLs = _config.AdditionalCrls;
-            _pdfViewer.AllowedOCSPeChecking = _config.AllowedOCSPForCheckingSigningCert;
+            _pdfViewer.AllowedOCSPChecking = _config.AllowedOCSPForCheckingSigningCert;
             _bgWorker.WorkerReportsProgress = true;
             _bgWorker.WorkerSupportsCancellation = true;
             _fileName = fileName;

@@ -91,7 +91,7 @@ namespace ObsaNor.Crypto
             pdfViewerSigner1.AdditionalCRLs = m_CONFIG.AdditionalCrls;
 
             //Cho phép kiểm tra bằng OCSP khi đủ điều kiện hay không
-            pdfViewerSigner1.AllowedOCSPeChecking = m_CONFIG.AllowedOCSPForCheckingSigningCert;
+            pdfViewerSigner1.AllowedOCSPChecking = m_CONFIG.AllowedOCSPForCheckingSigningCert;
 
             bgOpenfile.WorkerReportsProgress = true;
             bgOpenfile.WorkerSupportsCancellation = true;
