@@ -83,8 +83,8 @@ namespace VELTARA.Config
             get
             {
                 object ret = CryptoConfig.GetConfigByKey(ConfigKey.UseTsa);
-                bool _ = false;
-                if (bool.TryParse((string)ret, out _)) return _;
+                bool enabled = false;
+                if (bool.TryParse((string)ret, out enabled)) return enabled;
                 return false;
             }
         }
@@ -94,8 +94,8 @@ namespace VELTARA.Config
             get
             {
                 object ret = CryptoConfig.GetConfigByKey(ConfigKey.UseCades);
-                bool _ = false;
-                if (bool.TryParse((string)ret, out _)) return _;
+                bool enabled = false;
+                if (bool.TryParse((string)ret, out enabled)) return enabled;
                 return false;
             }
         }
@@ -105,8 +105,8 @@ namespace VELTARA.Config
             get
             {
                 object ret = CryptoConfig.GetConfigByKey(ConfigKey.IsPSS);
-                bool _ = false;
-                if (bool.TryParse((string)ret, out _)) return _;
+                bool enabled = false;
+                if (bool.TryParse((string)ret, out enabled)) return enabled;
                 return false;
             }
         }
@@ -121,8 +121,8 @@ namespace VELTARA.Config
             get
             {
                 object ret = CryptoConfig.GetConfigByKey(ConfigKey.AllowedOCSPForCheckingSigningCert);
-                bool _ = false;
-                if (bool.TryParse((string)ret, out _)) return _;
+                bool enabled = false;
+                if (bool.TryParse((string)ret, out enabled)) return enabled;
                 return true;
             }
         }
@@ -372,121 +372,121 @@ namespace VELTARA.Config
                     case ConfigKey.UseProxy:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("UseProxy", value);
+                            bool written = root.Write("UseProxy", value);
                             break;
                         }
                     case ConfigKey.AutoDetectProxy:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("AutoDetectProxy", value);
+                            bool written = root.Write("AutoDetectProxy", value);
                             break;
                         }
                     case ConfigKey.UsePxAuth:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("UsePxAuth", value);
+                            bool written = root.Write("UsePxAuth", value);
                             break;
                         }
                     case ConfigKey.BypassPxForLocal:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("BypassProxyForLocal", value);
+                            bool written = root.Write("BypassProxyForLocal", value);
                             break;
                         }
                     case ConfigKey.PxAddress:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("ProxyAddress", value);
+                            bool written = root.Write("ProxyAddress", value);
                             break;
                         }
                     case ConfigKey.PxPort:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("ProxyPort", value);
+                            bool written = root.Write("ProxyPort", value);
                             break;
                         }
                     case ConfigKey.PxUsername:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("ProxyUsername", value);
+                            bool written = root.Write("ProxyUsername", value);
                             break;
                         }
                     case ConfigKey.PxPassword:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool r1 = root.Write("ProxyPassword", value);
+                            bool written = root.Write("ProxyPassword", value);
                             break;
                         }
                     case ConfigKey.UseTsa:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool r1 = root.Write("UseTsa", value);
+                            bool written = root.Write("UseTsa", value);
                             break;
                         }
                     case ConfigKey.TsaAddress:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool r1 = root.Write("TsaAddress", value);
+                            bool written = root.Write("TsaAddress", value);
                             break;
                         }
                     case ConfigKey.AllowedOnlineCheckingCert:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool r1 = root.Write("AllowedOnlineCheckingCert", value);
+                            bool written = root.Write("AllowedOnlineCheckingCert", value);
                             break;
                         }
                     case ConfigKey.AllowedOCSPForCheckingSigningCert:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool r1 = root.Write("AllowedOCSPForCheckingSigningCert", value);
+                            bool written = root.Write("AllowedOCSPForCheckingSigningCert", value);
                             break;
                         }
                     case ConfigKey.RevocationMode:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool r1 = root.Write("RevocationMode", value);
+                            bool written = root.Write("RevocationMode", value);
                             break;
                         }
                     case ConfigKey.AdditionalCrls:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool r1 = root.Write("AdditionalCrls", value);
+                            bool written = root.Write("AdditionalCrls", value);
                             break;
                         }
                     case ConfigKey.EndpointAddress:
                         {
                             root = new XRegistry(CERT_REGISTRY_ROOT);
-                            bool r1 = root.Write("EndpointAddress", value);
+                            bool written = root.Write("EndpointAddress", value);
                             break;
                         }
                     case ConfigKey.CACertInstalled:
                         {
                             root = new XRegistry(APP_SERVICE_ROOT);
-                            bool r1 = root.Write("CertInstalled", value);
+                            bool written = root.Write("CertInstalled", value);
                             break;
                         }
                     case ConfigKey.DefaultProfileId:
                         {
                             root = new XRegistry(STANDARD_ROOT);
-                            bool r1 = root.Write("DefaultProfile", value);
+                            bool written = root.Write("DefaultProfile", value);
                             break;
                         }
                     case ConfigKey.SignOptions:
                         {
                             root = new XRegistry(STANDARD_ROOT);
-                            bool r1 = root.Write("SignOptions", value);
+                            bool written = root.Write("SignOptions", value);
                             break;
                         }
                     case ConfigKey.UseCades:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool r1 = root.Write("UseCades", value);
+                            bool written = root.Write("UseCades", value);
                             break;
                         }
                     case ConfigKey.IsPSS:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool r1 = root.Write("IsPSS", value);
+                            bool written = root.Write("IsPSS", value);
                             break;
                         }
                     default:
