@@ -11,14 +11,14 @@ namespace PdfSigning
     {
         private static Regex cookiePartRegex = new Regex(StringTable.ReadString(1203), RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnoreCase);
         private static Regex expiresRegex = new Regex(StringTable.ReadString(1328), RegexOptions.Compiled | RegexOptions.Multiline | RegexOptions.Singleline);
-        public static bool TryGetCookies(this NameValueCollection @this, int num, out List<System.Web.HttpCookie> cookies)
+        public static bool TryGetCookies(this NameValueCollection @this, int index, out List<System.Web.HttpCookie> cookies)
         {
             cookies = new List<System.Web.HttpCookie>();
-            if (@this.AllKeys[num].ToLower() != StringTable.ReadString(1092))
+            if (@this.AllKeys[index].ToLower() != StringTable.ReadString(1092))
                 return false;
             try
             {
-                foreach (var vCookie in expiresRegex.Replace(@this[num], ReplaceComma)
+                foreach (var vCookie in expiresRegex.Replace(@this[index], ReplaceComma)
                    .Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     cookies.Add(vCookie.ParseHttpCookie());
                 return true;
@@ -33,10 +33,10 @@ namespace PdfSigning
             cookieCollection = new CookieCollection();
             try
             {
-                var vCookiesUpper = expiresRegex.Replace(@this, ReplaceComma);
-                var vCookies = vCookiesUpper.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                var vCookiesText = expiresRegex.Replace(@this, ReplaceComma);
+                var vCookies = vCookiesText.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 if (vCookies.Length == 0)
-                    cookieCollection.Add(vCookiesUpper.ParseCookie());
+                    cookieCollection.Add(vCookiesText.ParseCookie());
                 else foreach (var cookie in vCookies) cookieCollection.Add(cookie.ParseCookie());
                 return true;
             }
