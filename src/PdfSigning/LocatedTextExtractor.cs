@@ -60,8 +60,8 @@ namespace PdfSigning
         {
             var compactText = 
                 text.Replace(StringTable.ReadString(23861), string.Empty);
-            var normalizedSearch = searchText.ToString().Normalize(NormalizationForm.FormKD);
-            if (compactText.ToString().Normalize(NormalizationForm.FormKD).Contains(normalizedSearch) == false)
+            var normalizedSearch = searchText.Normalize(NormalizationForm.FormKD);
+            if (compactText.Normalize(NormalizationForm.FormKD).Contains(normalizedSearch) == false)
                 return false;
 
             return true;
@@ -119,8 +119,7 @@ namespace PdfSigning
                 }
                 else
                 {
-                    var isCheck = currentLocation.IsOnSameLine(preLocation);
-                    if (!isCheck)
+                    if (!currentLocation.IsOnSameLine(preLocation))
                     {
                         sbr.Append('\n');
                         sbr.Append(currentLocation.Text);
@@ -133,13 +132,13 @@ namespace PdfSigning
                         {
                             var currentLineString = currentText.Substring(indexInLine);
 
-                            var ascent1 = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
+                            var textHeight = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
                                 - currentLocation.DescentLine.GetEndPoint().Get(Vector.I2);
-                            float adjust1 = GetTextWidth(ascent1, currentLineString);
-                            matchWidth = GetTextWidth(ascent1, searchText);
+                            float adjust = GetTextWidth(textHeight, currentLineString);
+                            matchWidth = GetTextWidth(textHeight, searchText);
 
                             result.Locations.Add(new PdfTextFinder.TextBounds(
-                                currentLocation.EndPoint.Get(Vector.I1) - adjust1,
+                                currentLocation.EndPoint.Get(Vector.I1) - adjust,
                                 currentLocation.EndPoint.Get(Vector.I2),
                                 matchWidth,
                                 matchHeight));
@@ -181,10 +180,10 @@ namespace PdfSigning
                             var currentLineString = currentText.Substring(0, indexInLine);
                             currentLineString = currentText.Substring(indexInLine);
 
-                            var ascent = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
+                            var textHeight = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
                                 - currentLocation.DescentLine.GetEndPoint().Get(Vector.I2);
-                            float adjust = GetTextWidth(ascent, currentLineString);
-                            matchWidth = GetTextWidth(ascent, searchText);
+                            float adjust = GetTextWidth(textHeight, currentLineString);
+                            matchWidth = GetTextWidth(textHeight, searchText);
 
                             result.Locations.Add(new PdfTextFinder.TextBounds(
                                 currentLocation.EndPoint.Get(Vector.I1) - adjust,
@@ -195,11 +194,11 @@ namespace PdfSigning
                         }
                         else if (indexInLine != previousPos)
                         {
-                            var ascent = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
+                            var textHeight = currentLocation.AscentLine.GetEndPoint().Get(Vector.I2)
                                         - currentLocation.DescentLine.GetEndPoint().Get(Vector.I2);
                             var currentLineString = currentText.Substring(indexInLine);
-                            float adjust = GetTextWidth(ascent, currentLineString);
-                            matchWidth = GetTextWidth(ascent, searchText);
+                            float adjust = GetTextWidth(textHeight, currentLineString);
+                            matchWidth = GetTextWidth(textHeight, searchText);
                             result.Locations.Add(new PdfTextFinder.TextBounds(
                                 currentLocation.EndPoint.Get(Vector.I1) - adjust,
                                 currentLocation.EndPoint.Get(Vector.I2),
@@ -256,14 +255,12 @@ namespace PdfSigning
 
         internal static float GetTextWidth(PdfFont font, float fontSize, string text)
         {
-            var ascent = font.GetWidth(text, fontSize);
-            return ascent;
+            return font.GetWidth(text, fontSize);
         }
         internal static float GetTextWidth(float fontSize, string text)
         {
             var tnr = CreateDefaultFont();
-            var ascent = tnr.GetWidth(text, fontSize);
-            return ascent;
+            return tnr.GetWidth(text, fontSize);
         }
 
         internal class TextChunk : IComparable, ICloneable
