@@ -132,7 +132,7 @@ namespace PdfSigning
             string filePath,
             string text,
             int page = 0,
-            bool matchCase = true)
+            bool searchAllMatches = true)
 
 
         {
@@ -144,7 +144,7 @@ namespace PdfSigning
 
                 if (page != 0)
                 {
-                    var extractor = new LocatedTextExtractor(page, text, matchCase);
+                    var extractor = new LocatedTextExtractor(page, text, searchAllMatches);
                     string pageContent = PdfTextExtractor.GetTextFromPage(document.GetPage(page), extractor);
 
                     if (extractor.Result.Locations.Count > 0)
@@ -157,7 +157,7 @@ namespace PdfSigning
                 {
                     for (int pageNumber = 1; pageNumber <= document.GetNumberOfPages(); pageNumber++)
                     {
-                        var extractor = new LocatedTextExtractor(pageNumber, text, matchCase);
+                        var extractor = new LocatedTextExtractor(pageNumber, text, searchAllMatches);
 
                         string pageContent = PdfTextExtractor.GetTextFromPage(document.GetPage(pageNumber), extractor);
                         if (extractor.Result.Locations.Count > 0)
