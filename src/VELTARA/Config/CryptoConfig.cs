@@ -372,121 +372,121 @@ namespace VELTARA.Config
                     case ConfigKey.UseProxy:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("UseProxy", value);
+                            root.Write("UseProxy", value);
                             break;
                         }
                     case ConfigKey.AutoDetectProxy:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("AutoDetectProxy", value);
+                            root.Write("AutoDetectProxy", value);
                             break;
                         }
                     case ConfigKey.UsePxAuth:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("UsePxAuth", value);
+                            root.Write("UsePxAuth", value);
                             break;
                         }
                     case ConfigKey.BypassPxForLocal:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("BypassProxyForLocal", value);
+                            root.Write("BypassProxyForLocal", value);
                             break;
                         }
                     case ConfigKey.PxAddress:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("ProxyAddress", value);
+                            root.Write("ProxyAddress", value);
                             break;
                         }
                     case ConfigKey.PxPort:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("ProxyPort", value);
+                            root.Write("ProxyPort", value);
                             break;
                         }
                     case ConfigKey.PxUsername:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("ProxyUsername", value);
+                            root.Write("ProxyUsername", value);
                             break;
                         }
                     case ConfigKey.PxPassword:
                         {
                             root = new XRegistry(CONNECTION_REGISTRY_ROOT);
-                            bool written = root.Write("ProxyPassword", value);
+                            root.Write("ProxyPassword", value);
                             break;
                         }
                     case ConfigKey.UseTsa:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool written = root.Write("UseTsa", value);
+                            root.Write("UseTsa", value);
                             break;
                         }
                     case ConfigKey.TsaAddress:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool written = root.Write("TsaAddress", value);
+                            root.Write("TsaAddress", value);
                             break;
                         }
                     case ConfigKey.AllowedOnlineCheckingCert:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool written = root.Write("AllowedOnlineCheckingCert", value);
+                            root.Write("AllowedOnlineCheckingCert", value);
                             break;
                         }
                     case ConfigKey.AllowedOCSPForCheckingSigningCert:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool written = root.Write("AllowedOCSPForCheckingSigningCert", value);
+                            root.Write("AllowedOCSPForCheckingSigningCert", value);
                             break;
                         }
                     case ConfigKey.RevocationMode:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool written = root.Write("RevocationMode", value);
+                            root.Write("RevocationMode", value);
                             break;
                         }
                     case ConfigKey.AdditionalCrls:
                         {
                             root = new XRegistry(VERIFY_REGISTRY_ROOT);
-                            bool written = root.Write("AdditionalCrls", value);
+                            root.Write("AdditionalCrls", value);
                             break;
                         }
                     case ConfigKey.EndpointAddress:
                         {
                             root = new XRegistry(CERT_REGISTRY_ROOT);
-                            bool written = root.Write("EndpointAddress", value);
+                            root.Write("EndpointAddress", value);
                             break;
                         }
                     case ConfigKey.CACertInstalled:
                         {
                             root = new XRegistry(APP_SERVICE_ROOT);
-                            bool written = root.Write("CertInstalled", value);
+                            root.Write("CertInstalled", value);
                             break;
                         }
                     case ConfigKey.DefaultProfileId:
                         {
                             root = new XRegistry(STANDARD_ROOT);
-                            bool written = root.Write("DefaultProfile", value);
+                            root.Write("DefaultProfile", value);
                             break;
                         }
                     case ConfigKey.SignOptions:
                         {
                             root = new XRegistry(STANDARD_ROOT);
-                            bool written = root.Write("SignOptions", value);
+                            root.Write("SignOptions", value);
                             break;
                         }
                     case ConfigKey.UseCades:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool written = root.Write("UseCades", value);
+                            root.Write("UseCades", value);
                             break;
                         }
                     case ConfigKey.IsPSS:
                         {
                             root = new XRegistry(SIGN_REGISTRY_ROOT);
-                            bool written = root.Write("IsPSS", value);
+                            root.Write("IsPSS", value);
                             break;
                         }
                     default:
