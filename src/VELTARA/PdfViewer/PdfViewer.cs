@@ -409,8 +409,8 @@ namespace VELTARA.PdfViewer
             using (var brush = new SolidBrush(Color.FromArgb(220, color)))
             {
                 graphics.DrawRectangle(pen, place);
-                SizeF text = graphics.MeasureString(signature.Message, Font);
-                var label = new RectangleF(place.Left, place.Top - text.Height - 1, text.Width, text.Height);
+                SizeF textSize = graphics.MeasureString(signature.Message, Font);
+                var label = new RectangleF(place.Left, place.Top - textSize.Height - 1, textSize.Width, textSize.Height);
                 graphics.FillRectangle(brush, label);
                 graphics.DrawString(signature.Message, Font, Brushes.White, label.Location);
             }
