@@ -75,10 +75,10 @@ namespace VELTARACrypto
                     return (int)Status.CertificateUnValid;
                 }
 
-                Status? chain = CheckChain(out X509Certificate issuer);
-                if (chain.HasValue)
+                Status? chainError = CheckChain(out X509Certificate issuer);
+                if (chainError.HasValue)
                 {
-                    return (int)chain.Value;
+                    return (int)chainError.Value;
                 }
 
                 return OnlineCheckingAllowed ? CheckRevocation(issuer) : (int)Status.Ok;
