@@ -577,9 +577,14 @@ namespace VELTARA.PdfViewer
 
         private static string StatusMessage(int status)
         {
-            int[] statuses = { 8, 1, 2, 6, 9, 3, 10, 5, 11, 4 };
+            CertChecker.Status[] statuses =
+            {
+                CertChecker.Status.CertificateUnValid, CertChecker.Status.ChainBuildingError, CertChecker.Status.InvalidInput,
+                CertChecker.Status.InvalidSignatureByCA, CertChecker.Status.NoOCSPURL, CertChecker.Status.NoRevocationURL,
+                CertChecker.Status.OtherError, CertChecker.Status.Revoked, CertChecker.Status.UnableToCheckRevocation, CertChecker.Status.Valid
+            };
             int[] slots = { 11623, 11676, 11739, 11798, 11875, 11934, 12001, 12076, 12210, 12281 };
-            int index = Array.IndexOf(statuses, status);
+            int index = Array.IndexOf(statuses, (CertChecker.Status)status);
             return index < 0 ? status.ToString() : StringTable.ReadString(slots[index]);
         }
 
