@@ -114,7 +114,7 @@ namespace VELTARACrypto
                 issuer = issuer ?? signer;
                 if (signer.Equals(current) || roots.Contains(signer) && IsSignedBy(signer, signer))
                 {
-                    return roots.Contains(signer) ? (Status?)null : Status.ChainBuildingError;
+                    return roots.Contains(signer) ? null : Status.ChainBuildingError;
                 }
 
                 current = signer;
