@@ -273,7 +273,7 @@ namespace VELTARACrypto
                 var rsa = (RSA)_signer._cert.PrivateKey;
                 ISignatureFactory signatureFactory = _signer.RSAPSSMode
                     ? new Asn1SignatureFactory("SHA256WITHRSAANDMGF1", DotNetUtilities.GetRsaKeyPair(rsa.ExportParameters(true)).Private)
-                    : (ISignatureFactory)new KeySignatureFactory(rsa);
+                    : new KeySignatureFactory(rsa);
                 var signedAttributes = new Dictionary<DerObjectIdentifier, object>();
                 if (_signer.Standard == iText.Signatures.PdfSigner.CryptoStandard.CADES)
                 {
