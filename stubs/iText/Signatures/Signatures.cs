@@ -81,7 +81,7 @@ namespace iText.Signatures
                 BigInteger.ValueOf(DateTime.Now.Ticks));
             byte[] body = request.GetEncoded();
 
-            var http = (HttpWebRequest)WebRequest.Create(tsaUrl);
+            var http = WebRequest.Create(tsaUrl);
             http.Method = "POST";
             http.ContentType = "application/timestamp-query";
             if (!string.IsNullOrEmpty(tsaUsername))
