@@ -119,7 +119,7 @@ namespace PdfSigning
                      this.signatureHeight = signatureHeight;
                      this.signatureOption = signatureOption;
 
-                     this.Text = SignHelper.ResourceTextTwo;
+                     this.Text = SignHelper.AppTitle;
               }
 
               #endregion Constructor
@@ -413,7 +413,7 @@ namespace PdfSigning
                             VELTARACrypto.PdfSigner pdfSigner = new VELTARACrypto.PdfSigner(sourcePath, destinationPath, certInfo.X509);
                             pdfSigner.Reason = string.Format(StringTable.ReadString(12914), certInfo.ToString());
                             pdfSigner.Location = certInfo.Location;
-                            pdfSigner.Contact = SignHelper.ResourceTextFour;
+                            pdfSigner.Contact = SignHelper.ProductFullName;
 
                             pdfSigner.RenderingMode = PdfSignatureAppearance.RenderingMode.DESCRIPTION;
                             pdfSigner.SignatureDescription = signReason;

@@ -82,7 +82,7 @@ namespace PdfSigning
             signatureOption = option;
             this.signatureText = signatureText;
 
-            Text = SignHelper.ResourceTextTwo;
+            Text = SignHelper.AppTitle;
         }
 
         public string InputPath
@@ -675,7 +675,7 @@ namespace PdfSigning
                 signer.DescriptionStyleItalic = false;
                 signer.Reason = String.Format(StringTable.ReadString(12914), selectedCert);
                 signer.Location = selectedCert.Location;
-                signer.Contact = SignHelper.ResourceTextFour;
+                signer.Contact = SignHelper.ProductFullName;
                 signer.RSAPSSMode = cryptoConfig.IsPSS;
 
                 int x = ( positionX-16);

@@ -104,7 +104,7 @@ namespace PdfSigning
             _posX = x;
             _posY = y;
             _rotation = rotation;
-            base.Text = SignHelper.ResourceTextTwo;
+            base.Text = SignHelper.AppTitle;
         }
         private void CertCheckWorker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -570,7 +570,7 @@ namespace PdfSigning
                 VELTARACrypto.PdfSigner pdfSigner = new VELTARACrypto.PdfSigner(inputFile, outputFile, _selectedCert.X509);
                 pdfSigner.Reason = string.Format(StringTable.ReadString(12914), _selectedCert.ToString());
                 pdfSigner.Location = _selectedCert.Location;
-                pdfSigner.Contact = SignHelper.ResourceTextFour;
+                pdfSigner.Contact = SignHelper.ProductFullName;
                 pdfSigner.SignatureDescription = VELTARACrypto.PdfSigner.GetDefaultDescription(_selectedCert.X509, _profile.ShowLabel, _profile.ShowEmail, _profile.ShowOrg, _profile.ShowDate);
                 switch (_profile.Mode)
                 {

@@ -124,7 +124,7 @@ namespace PdfSigning
                 {
                     fileVersions.Add(inputFilePath);
                     inputFileName = Path.GetFileName(inputFilePath);
-                    base.Text = string.Format(StringTable.ReadString(14254), SignHelper.ResourceTextTwo, inputFileName);
+                    base.Text = string.Format(StringTable.ReadString(14254), SignHelper.AppTitle, inputFileName);
                     if (!VELTARACrypto.PdfSigner.IsPDF(inputFilePath))
                     {
                         throw new Exception(StringTable.ReadString(14307));
@@ -142,7 +142,7 @@ namespace PdfSigning
                         Message = StringTable.ReadString(14364),
                         Status = 21
                     };
-                    DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(14364), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                    DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(14364), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                     SignHelper.LogError(new Exception(StringTable.ReadString(14498), ex), true);
                     Close();
                 }
@@ -156,7 +156,7 @@ namespace PdfSigning
                     Message = StringTable.ReadString(14648),
                     Status = 20
                 };
-                MessageBox.Show(StringTable.ReadString(14648), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                MessageBox.Show(StringTable.ReadString(14648), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                 SignHelper.LogError(new Exception(StringTable.ReadString(14782), ex), true);
                 Close();
             }
@@ -393,7 +393,7 @@ namespace PdfSigning
             }
             if (string.IsNullOrEmpty(outputPathTextBox.Text.Trim()))
             {
-                DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(16090), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(16090), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 statusLabel.Text = StringTable.ReadString(16209);
                 return;
             }
@@ -432,7 +432,7 @@ namespace PdfSigning
                 iText.Kernel.Geom.Rectangle pageSize = pdfSigner.GetPageSize(1);
                 pdfSigner.Reason = string.Format(StringTable.ReadString(16423), selectedCert.CommonName);
                 pdfSigner.Location = selectedCert.Location;
-                pdfSigner.Contact = SignHelper.ResourceTextFour;
+                pdfSigner.Contact = SignHelper.ProductFullName;
                 pdfSigner.RenderingMode = PdfSignatureAppearance.RenderingMode.DESCRIPTION;
                 if (textWidth > pageSize.GetWidth() * 2f / 3f)
                 {
@@ -481,7 +481,7 @@ namespace PdfSigning
                 {
                     fileVersions.Remove(tempFileName);
                     signButton.Enabled = true;
-                    DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    DialogResult dialogResult = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     signResult = new FileSignResult
                     {
                         FileName = inputFilePath,

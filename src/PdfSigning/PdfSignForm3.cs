@@ -66,7 +66,7 @@ namespace PdfSigning
                 {
                     tempFiles.Add(fileToSign);            // Add the file to the temp files list
                     fileName = System.IO.Path.GetFileName(fileToSign);
-                    this.Text = String.Format(StringTable.ReadString(14254), SignHelper.ResourceTextTwo, fileName);
+                    this.Text = String.Format(StringTable.ReadString(14254), SignHelper.AppTitle, fileName);
                     if (VELTARACrypto.PdfSigner.IsPDF(fileToSign) == false)
                         throw new Exception(StringTable.ReadString(14307));
 
@@ -87,7 +87,7 @@ namespace PdfSigning
                         Message = StringTable.ReadString(14364),
                         Status = 21
                     };
-                    DialogResult result = MessageBox.Show(StringTable.ReadString(14364), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                    DialogResult result = MessageBox.Show(StringTable.ReadString(14364), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                     SignHelper.LogError(new Exception(StringTable.ReadString(14498), ex), true);
                     this.Close();
                 }
@@ -101,7 +101,7 @@ namespace PdfSigning
                     Message = StringTable.ReadString(14648),
                     Status = 20
                 };
-                MessageBox.Show(StringTable.ReadString(14648), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                MessageBox.Show(StringTable.ReadString(14648), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                 SignHelper.LogError(new Exception(StringTable.ReadString(14782), ex), true);
                 this.Close();
             }
@@ -327,13 +327,13 @@ namespace PdfSigning
             }
             if (String.IsNullOrEmpty(txtOutputFilePath.Text.Trim()))
             {
-                DialogResult result = MessageBox.Show(StringTable.ReadString(16090), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                DialogResult result = MessageBox.Show(StringTable.ReadString(16090), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 toolStrip1.Text = StringTable.ReadString(16209);
                 return;
             }
             if (String.IsNullOrEmpty(txtContentReason.Text.Trim()))
             {
-                DialogResult result = MessageBox.Show(StringTable.ReadString(17355), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                DialogResult result = MessageBox.Show(StringTable.ReadString(17355), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 toolStrip1.Text = StringTable.ReadString(17460);
                 return;
             }
@@ -372,7 +372,7 @@ namespace PdfSigning
                 Rectangle pageSize = signer.GetPageSize(1);
                 signer.Reason = String.Format(StringTable.ReadString(17526), txtContentReason.Text.Trim(), selectedCert.CommonName);
                 signer.Location = selectedCert.Location;
-                signer.Contact = SignHelper.ResourceTextFour;
+                signer.Contact = SignHelper.ProductFullName;
                 signer.RenderingMode = PdfSignatureAppearance.RenderingMode.DESCRIPTION;
                 signer.SignatureDescription = String.Format(StringTable.ReadString(17589), numberLine, timeLine);
                 signer.DescriptionFontSize = 10;
@@ -410,7 +410,7 @@ namespace PdfSigning
                 }
                 catch (Exception ex)
                 {
-                    DialogResult result = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    DialogResult result = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     signResult = new FileSignResult()
                     {
                         FileName = fileToSign,

@@ -98,7 +98,7 @@ namespace PdfSigning
             pnW = pageW;
             dateF = dt;
 
-            this.Text = SignHelper.ResourceTextTwo;
+            this.Text = SignHelper.AppTitle;
         }
 
         private void myVerify_DoWork(object sender, DoWorkEventArgs e)
@@ -594,7 +594,7 @@ namespace PdfSigning
                 signer.DescriptionStyleItalic = true;
                 signer.Reason = String.Format(StringTable.ReadString(12914), cert.ToString());
                 signer.Location = cert.Location;
-                signer.Contact = SignHelper.ResourceTextFour;
+                signer.Contact = SignHelper.ProductFullName;
 
                 int x = lLx - 16;
                 int y = lRy - 8;

@@ -18,13 +18,13 @@ namespace PdfSigning
         {
         }
 
-        public static string ResourceTextOne = StringTable.ReadString(4738);
+        public static string ProductName = StringTable.ReadString(4738);
 
-        public static string ResourceTextTwo = StringTable.ReadString(2879);
+        public static string AppTitle = StringTable.ReadString(2879);
 
-        public static string ResourceTextThree = StringTable.ReadString(4755);
+        public static string SignPdfTitle = StringTable.ReadString(4755);
 
-        public static string ResourceTextFour = StringTable.ReadString(4774);
+        public static string ProductFullName = StringTable.ReadString(4774);
 
         public static void DownloadFile(string url, string filePath, string mediaType = null)
         {

@@ -120,7 +120,7 @@ namespace PdfSigning
 			this.signDocument = signDocument;
 			this.documentNumber = documentNumber;
 			m_date = reportDate;
-			Text = SignHelper.ResourceTextTwo;
+			Text = SignHelper.AppTitle;
 		}
 
 		public string SourceFile
@@ -141,7 +141,7 @@ namespace PdfSigning
 			set { resultMsg = value; }
 		}
 
-		public string InputPath
+		public string DocumentNumber
 		{
 			get { return documentNumber; }
 		}
@@ -686,7 +686,7 @@ namespace PdfSigning
 					SignatureDescription = description,
 					Reason = string.Format(StringTable.ReadString(12914), _info.ToString()),
 					Location = _info.Location,
-					Contact = SignHelper.ResourceTextFour
+					Contact = SignHelper.ProductFullName
 				};
 				pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.DESCRIPTION;
 				pdfSigner.DescriptionFontSize = numberProfile.FontSize;
@@ -851,7 +851,7 @@ namespace PdfSigning
 				{
 					Reason = string.Format(StringTable.ReadString(12914), _info.ToString()),
 					Location = _info.Location,
-					Contact = SignHelper.ResourceTextFour
+					Contact = SignHelper.ProductFullName
 				};
 
 				var signatureDescription = PdfSigner.GetDefaultDescription(_info.X509, signProfile.ShowLabel,
@@ -931,7 +931,7 @@ namespace PdfSigning
 						SignatureDescription = value,
 						Reason = string.Format(StringTable.ReadString(12914), _info.ToString()),
 						Location = _info.Location,
-						Contact = SignHelper.ResourceTextFour
+						Contact = SignHelper.ProductFullName
 					};
 					pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.DESCRIPTION;
 					pdfSigner.DescriptionFontSize = dateProfile.FontSize;

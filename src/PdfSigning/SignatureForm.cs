@@ -103,7 +103,7 @@ namespace PdfSigning
 			this.signatureCenterX = signatureCenterX;
 			this.signatureCenterY = signatureCenterY;
 			this.rotation = rotation;
-			this.Text = SignHelper.ResourceTextTwo;
+			this.Text = SignHelper.AppTitle;
 		}
 
 		public string PdfPath
@@ -607,7 +607,7 @@ namespace PdfSigning
 				PdfSigner pdfSigner = new PdfSigner(inputPath, destinationPath, this.selectedCert.X509);
 				pdfSigner.Reason = string.Format(StringTable.ReadString(12914), this.selectedCert.ToString());
 				pdfSigner.Location = this.selectedCert.Location;
-				pdfSigner.Contact = SignHelper.ResourceTextFour;
+				pdfSigner.Contact = SignHelper.ProductFullName;
 				pdfSigner.SignatureDescription = PdfSigner.GetDefaultDescription(this.selectedCert.X509, this.signatureProfile.ShowLabel, this.signatureProfile.ShowEmail, this.signatureProfile.ShowOrg, this.signatureProfile.ShowDate);
 				int mode = this.signatureProfile.Mode;
 				if (mode != LayoutMode.OnlyText)

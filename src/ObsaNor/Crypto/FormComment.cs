@@ -67,7 +67,7 @@ namespace ObsaNor.Crypto
                 {
                     _currentFiles.Add(_fileName);
                     _fileNameOnly = System.IO.Path.GetFileName(_fileName);
-                    this.Text = string.Format(Strings.ResStrings.FrmCmntOpenfile, SignHelper.ResourceTextTwo, _fileNameOnly);
+                    this.Text = string.Format(Strings.ResStrings.FrmCmntOpenfile, SignHelper.AppTitle, _fileNameOnly);
                     if (!VELTARACrypto.PdfSigner.IsPDF(_fileName))
                     {
                         throw new Exception(Strings.ResStrings.OnlyPdfSupport);
@@ -85,7 +85,7 @@ namespace ObsaNor.Crypto
                         Status = 21
                     };
 
-                    System.Windows.Forms.MessageBox.Show(ErrorMessage.UnableToOpenFile, SignHelper.ResourceTextTwo, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Question);
+                    System.Windows.Forms.MessageBox.Show(ErrorMessage.UnableToOpenFile, SignHelper.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Question);
                     SignHelper.LogError(new Exception(ErrorMessage.UnableToOpenFile, exc), true);
                     this.Close();
                     return;
@@ -101,7 +101,7 @@ namespace ObsaNor.Crypto
                     Status = 20
                 };
 
-                System.Windows.Forms.MessageBox.Show(ErrorMessage.UnableToOpenFile, SignHelper.ResourceTextTwo, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Question);
+                System.Windows.Forms.MessageBox.Show(ErrorMessage.UnableToOpenFile, SignHelper.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Question);
                 SignHelper.LogError(new Exception(ErrorMessage.UnableToOpenFile, ex), true);
                 this.Close();
             }
@@ -217,7 +217,7 @@ namespace ObsaNor.Crypto
                     }
                     catch (System.Exception ex)
                     {
-                        MessageBox.Show(Strings.ResStrings.CannotSave + ex.Message, SignHelper.ResourceTextTwo, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        MessageBox.Show(Strings.ResStrings.CannotSave + ex.Message, SignHelper.AppTitle, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
                         _result = new Services.FileSignResult
                         {

@@ -38,7 +38,7 @@ namespace ObsaNor.Crypto
         public FormConfig()
         {
             InitializeComponent();
-            this.Text = SignHelper.ResourceTextTwo;
+            this.Text = SignHelper.AppTitle;
             _hasCompletedFormInitializing = false;
         }
 
@@ -49,7 +49,7 @@ namespace ObsaNor.Crypto
         public FormConfig(bool shownSigAppearances)
         {
             InitializeComponent();
-            this.Text = SignHelper.ResourceTextTwo;
+            this.Text = SignHelper.AppTitle;
             _hasCompletedFormInitializing = false;
             _showSigAppearances = shownSigAppearances;
         }
@@ -118,7 +118,7 @@ namespace ObsaNor.Crypto
             }
             catch (Exception)
             {
-                var result = MessageBox.Show(StringTable.ReadString(4988), SignHelper.ResourceTextTwo,
+                var result = MessageBox.Show(StringTable.ReadString(4988), SignHelper.AppTitle,
                     MessageBoxButtons.OK, MessageBoxIcon.Question);
             }
 

@@ -129,7 +129,7 @@ namespace ObsaNor.Crypto
                 {
                     _documents.Add(_fileToSign);
                     _fileName = Path.GetFileName(_fileToSign);
-                    Text = string.Format(StringTable.ReadString(14254), SignHelper.ResourceTextTwo, _fileName);
+                    Text = string.Format(StringTable.ReadString(14254), SignHelper.AppTitle, _fileName);
                     if (!PdfSigner.IsPDF(_fileToSign))
                     {
                         throw new Exception(StringTable.ReadString(14307));
@@ -145,7 +145,7 @@ namespace ObsaNor.Crypto
                         Message = StringTable.ReadString(14364),
                         Status = StatusNotPdf
                     };
-                    MessageBox.Show(StringTable.ReadString(14364), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                    MessageBox.Show(StringTable.ReadString(14364), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                     SignHelper.LogError(new Exception(StringTable.ReadString(14498), exception), true);
                     Close();
                     return;
@@ -160,7 +160,7 @@ namespace ObsaNor.Crypto
                     Message = StringTable.ReadString(14648),
                     Status = StatusOpenError
                 };
-                var result = MessageBox.Show(StringTable.ReadString(14648), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                var result = MessageBox.Show(StringTable.ReadString(14648), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                 SignHelper.LogError(new Exception(StringTable.ReadString(14782), ex), true);
                 Close();
             }
@@ -309,7 +309,7 @@ namespace ObsaNor.Crypto
                 }
                 catch (Exception ex)
                 {
-                    var result = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    var result = MessageBox.Show(StringTable.ReadString(15243) + ex.Message, SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     _signResult = new FileSignResult
                     {
                         FileName = _fileToSign,

@@ -187,7 +187,7 @@ namespace ObsaNor.Crypto
                 {
                     AllFile.Add(pdfFilePath);
                     m_fileName = Path.GetFileName(pdfFilePath);
-                    this.Text = String.Format("{0} - [{1}]", SignHelper.ResourceTextTwo, m_fileName);
+                    this.Text = String.Format("{0} - [{1}]", SignHelper.AppTitle, m_fileName);
                     if (!VELTARACrypto.PdfSigner.IsPDF(pdfFilePath))
                         throw new Exception("Định đạng tập tin không phải là PDF (.pdf).");
 
@@ -196,7 +196,7 @@ namespace ObsaNor.Crypto
                 catch (Exception exOpen)
                 {
                     m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = "Không tải được tập tin PDF", Status = 21 };
-                    DialogResult openMessage = MessageBox.Show("Không tải được tập tin PDF", SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                    DialogResult openMessage = MessageBox.Show("Không tải được tập tin PDF", SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                     SignHelper.LogError(new Exception("Không tải được tập tin PDF", exOpen), true);
                     this.Close();
                     return;
@@ -205,7 +205,7 @@ namespace ObsaNor.Crypto
             catch (Exception exLoad)
             {
                 m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = StringTable.ReadString(14648), Status = 20 };
-                DialogResult loadMessage = MessageBox.Show(StringTable.ReadString(14648), SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                DialogResult loadMessage = MessageBox.Show(StringTable.ReadString(14648), SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                 SignHelper.LogError(new Exception(StringTable.ReadString(14782), exLoad), true);
                 this.Close();
             }
@@ -355,13 +355,13 @@ namespace ObsaNor.Crypto
                 {
                     if (String.IsNullOrEmpty(txtIssuedNumber.Text.Trim()))
                     {
-                        DialogResult validMessage = MessageBox.Show("Nhập số văn bản để thiết lập cho vùng ký QRCode thay thế vùng ký. Hoặc bỏ check vùng ký QRCode để tiếp tục.", SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                        DialogResult validMessage = MessageBox.Show("Nhập số văn bản để thiết lập cho vùng ký QRCode thay thế vùng ký. Hoặc bỏ check vùng ký QRCode để tiếp tục.", SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                         return;
                     }
 
                     if (signerArea == null)
                     {
-                        MessageBox.Show("Chưa có cấu hình vùng ký!", SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                        MessageBox.Show("Chưa có cấu hình vùng ký!", SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                         return;
                     }
                 }
@@ -373,7 +373,7 @@ namespace ObsaNor.Crypto
                 {
                     if (qrcodeArea == null)
                     {
-                        MessageBox.Show("Thêm vùng ký khóa thông tin người ký, thông tin đơn vị và nội dung; Nhưng chưa có cấu hình vùng ký khóa thông tin Người ký!", SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Question);
+                        MessageBox.Show("Thêm vùng ký khóa thông tin người ký, thông tin đơn vị và nội dung; Nhưng chưa có cấu hình vùng ký khóa thông tin Người ký!", SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Question);
                         return;
                     }
                 }
@@ -426,7 +426,7 @@ namespace ObsaNor.Crypto
                         catch (Exception ex)
                         {
 
-                            DialogResult saveMessage = MessageBox.Show("Không thể lưu được tập tin" + ex.Message, SignHelper.ResourceTextTwo, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            DialogResult saveMessage = MessageBox.Show("Không thể lưu được tập tin" + ex.Message, SignHelper.AppTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             m_signResult = new FileSignResult() { FileName = pdfFilePath, FileServer = "", Message = String.Format("Tập tin {0} đã có trên hệ thống<br> {1}", savePath, ex.Message), Status = 503 };
                             btnSign.Enabled = true;
                         }

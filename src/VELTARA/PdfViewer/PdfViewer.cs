@@ -91,12 +91,6 @@ namespace VELTARA.PdfViewer
 
         public bool AllowedOCSPChecking { get; set; }
 
-        public bool AllowedOCSPeChecking
-        {
-            get { return AllowedOCSPChecking; }
-            set { AllowedOCSPChecking = value; }
-        }
-
         public string[] AdditionalCRLs { get; set; }
 
         /// <summary>Certificates, besides those of the stores, that a signer's chain may go through.</summary>
