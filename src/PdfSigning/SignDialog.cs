@@ -129,29 +129,29 @@ namespace PdfSigning
 
 
                 int result = certChecker.Verify();
-                switch (result)
+                switch ((CertChecker.Status)result)
                 {
-                    case 8:
+                    case CertChecker.Status.CertificateUnValid:
                         throw new Exception(StringTable.ReadString(11623));
-                    case 1:
+                    case CertChecker.Status.ChainBuildingError:
                         throw new Exception(StringTable.ReadString(11676));
-                    case 2:
+                    case CertChecker.Status.InvalidInput:
                         throw new Exception(StringTable.ReadString(11739));
-                    case 6:
+                    case CertChecker.Status.InvalidSignatureByCA:
                         throw new Exception(StringTable.ReadString(11798));
-                    case 9:
+                    case CertChecker.Status.NoOCSPURL:
                         throw new Exception(StringTable.ReadString(11875));
-                    case 3:
+                    case CertChecker.Status.NoRevocationURL:
                         throw new Exception(StringTable.ReadString(11934));
-                    case 10:
+                    case CertChecker.Status.OtherError:
                         throw new Exception(StringTable.ReadString(12001));
-                    case 5:
+                    case CertChecker.Status.Revoked:
                         throw new Exception(StringTable.ReadString(12076));
-                    case 11:
+                    case CertChecker.Status.UnableToCheckRevocation:
                         throw new Exception(StringTable.ReadString(12210));
-                    case 4:
+                    case CertChecker.Status.Valid:
                         throw new Exception(StringTable.ReadString(12281));
-                    case 7:
+                    case CertChecker.Status.Ok:
                         wkrVerify.ReportProgress(100, StringTable.ReadString(12334));
                         break;
                     default:

@@ -175,29 +175,29 @@ namespace PdfSigning
 
 
 				var errorCode = certChecker.Verify();
-				switch (errorCode)
+				switch ((CertChecker.Status)errorCode)
 				{
-					case 8:
+					case CertChecker.Status.CertificateUnValid:
 						throw new Exception(StringTable.ReadString(11623));
-					case 1:
+					case CertChecker.Status.ChainBuildingError:
 						throw new Exception(StringTable.ReadString(11676));
-					case 2:
+					case CertChecker.Status.InvalidInput:
 						throw new Exception(StringTable.ReadString(11739));
-					case 6:
+					case CertChecker.Status.InvalidSignatureByCA:
 						throw new Exception(StringTable.ReadString(11798));
-					case 9:
+					case CertChecker.Status.NoOCSPURL:
 						throw new Exception(StringTable.ReadString(11875));
-					case 3:
+					case CertChecker.Status.NoRevocationURL:
 						throw new Exception(StringTable.ReadString(11934));
-					case 10:
+					case CertChecker.Status.OtherError:
 						throw new Exception(StringTable.ReadString(12001));
-					case 5:
+					case CertChecker.Status.Revoked:
 						throw new Exception(StringTable.ReadString(12076));
-					case 11:
+					case CertChecker.Status.UnableToCheckRevocation:
 						throw new Exception(StringTable.ReadString(12210));
-					case 4:
+					case CertChecker.Status.Valid:
 						throw new Exception(StringTable.ReadString(12281));
-					case 7:
+					case CertChecker.Status.Ok:
 						backgroundWorkerCheckCert.ReportProgress(100, StringTable.ReadString(12334));
 						return;
 					default:
@@ -691,10 +691,10 @@ namespace PdfSigning
 				pdfSigner.RenderingMode = iText.Signatures.PdfSignatureAppearance.RenderingMode.DESCRIPTION;
 				pdfSigner.DescriptionFontSize = numberProfile.FontSize;
 				pdfSigner.RSAPSSMode = _config.IsPSS;
-				iText.Signatures.TSAClientBouncyCastle ITSA = null;
+				iText.Signatures.TSAClientBouncyCastle tsaClient = null;
 				if (_config.UsedTsa)
 				{
-					ITSA = new iText.Signatures.TSAClientBouncyCastle(
+					tsaClient = new iText.Signatures.TSAClientBouncyCastle(
 						_config.TsaAddress, null,
 						null, 4096,
 						"");
@@ -713,7 +713,7 @@ namespace PdfSigning
 				var offset = numberProfile.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / numberProfile.FontSize);
 				var location = match.Locations[0];
 				pdfSigner.Sign(match.Page, (int) (location.X + location.Width + 2f), (int) location.Y - offset - 1,
-					width + 10, height + 7, ITSA, null);
+					width + 10, height + 7, tsaClient, null);
 			}
 			catch (Exception ex)
 			{
@@ -790,7 +790,7 @@ namespace PdfSigning
 			{
 				markerMissing = 1;
 			}
-			var isPostition = false;
+			var positionFound = false;
 			for (var i = nameMatches.Count - 1; i >= 0; i--)
 			{
 				var nameMatch = nameMatches[i];
@@ -823,10 +823,10 @@ namespace PdfSigning
 				signPage = nameMatch.Page;
 				X = (int) (location.X - signProfile.SignatureWidth/2) - 20;
 				Y = (int) (location.Y + 2f*location.Height) + 10;
-				isPostition = true;
+				positionFound = true;
 				break;
 			}
-			if (!isPostition)
+			if (!positionFound)
 			{
 				throw new Exception(StringTable.ReadString(21530));
 			}
@@ -874,10 +874,10 @@ namespace PdfSigning
 				}
 				pdfSigner.RSAPSSMode = _config.IsPSS;
 				pdfSigner.DescriptionFontSize = signProfile.FontSize;
-				iText.Signatures.TSAClientBouncyCastle ITSA = null;
+				iText.Signatures.TSAClientBouncyCastle tsaClient = null;
 				if (_config.UsedTsa)
 				{
-					ITSA = new iText.Signatures.TSAClientBouncyCastle(
+					tsaClient = new iText.Signatures.TSAClientBouncyCastle(
 						_config.TsaAddress, null,
 						null, 4096,
 						"");
@@ -894,7 +894,7 @@ namespace PdfSigning
 
 				pdfSigner.Sign(
 					signPage, X, Y, signProfile.SignatureWidth,
-					signProfile.SignatureHeight, ITSA, null);
+					signProfile.SignatureHeight, tsaClient, null);
 			}
 			catch (Exception ex)
 			{
@@ -937,10 +937,10 @@ namespace PdfSigning
 					pdfSigner.DescriptionFontSize = dateProfile.FontSize;
 					pdfSigner.DescriptionStyleItalic = true;
 					pdfSigner.RSAPSSMode = _config.IsPSS;
-					iText.Signatures.TSAClientBouncyCastle ITSA = null;
+					iText.Signatures.TSAClientBouncyCastle tsaClient = null;
 					if (_config.UsedTsa)
 					{
-						ITSA = new iText.Signatures.TSAClientBouncyCastle(
+						tsaClient = new iText.Signatures.TSAClientBouncyCastle(
 							_config.TsaAddress, null,
 							null, 4096,
 							"");
@@ -958,7 +958,7 @@ namespace PdfSigning
 					var height = (int) PdfTextFinder.GetLineHeight(fontSize, value);
 					var offset = dateProfile.FontSize == 0 ? 2 : (int) Math.Ceiling(26f / dateProfile.FontSize);
 					pdfSigner.Sign(match.Page, (int) (location.X + location.Width + 2f), (int) location.Y - offset - 1,
-						width + 10, height + 6, ITSA, null);
+						width + 10, height + 6, tsaClient, null);
 					break;
 				}
 				if (signed)
